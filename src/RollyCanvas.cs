@@ -37,6 +37,7 @@ public class RollyCanvas : MonoBehaviour {
         ob_pause = this.transform.Find("pauseLayer").gameObject;
         ob_stop = this.transform.Find("stopLayer").gameObject;
         ob_shop = this.transform.Find("shopLayer").gameObject;
+        ob_buy = this.transform.Find("buyLayer").gameObject;
     }
 
     public playLayerControl getPlayer() {
@@ -57,6 +58,10 @@ public class RollyCanvas : MonoBehaviour {
 
     public shopLayerControl getShop() {
         return ob_shop.GetComponent<shopLayerControl>();
+    }
+
+    public GameObject getBuy() {
+        return ob_buy;
     }
 
     public mainControl getMainControl() {
