@@ -49,17 +49,23 @@ public class BuyLayer : MonoBehaviour
 
     void OnShop1(GameObject                                ob)
     {
-        Debug.Log("OnShop1");   
+        SdKOkGamehelper.Instance.Buy(MainGame.AppConfig.gold_200, () => AddDiamond(200));
     }
 
     void OnShop2(GameObject ob)
     {
-        Debug.Log("OnShop2");
+        SdKOkGamehelper.Instance.Buy(MainGame.AppConfig.gold_500, () => AddDiamond(500));
     }
 
     void OnShop3(GameObject ob)
     {
-        Debug.Log("OnShop3");
+        SdKOkGamehelper.Instance.Buy(MainGame.AppConfig.gold_900, () => AddDiamond(900));
+    }
+
+    void AddDiamond(int count)
+    {
+        PlayerPrefs.SetInt("Diamond", PlayerPrefs.GetInt("Diamond") + count);
+        DisplayDiamond();
     }
     void OnBack(GameObject ob)
     {
@@ -99,7 +105,7 @@ public class BuyLayer : MonoBehaviour
     }
     void OnAdv(GameObject ob)
     {
-        Debug.Log("OnAdv");
+        SdKOkGamehelper.Instance.playAdVedio(onFinied);
     }
 
     //看完广告后执行

@@ -128,6 +128,7 @@ public class pauseLayerControl : MonoBehaviour {
 	}
 
 	void OnDropAdv(GameObject ob) {
+		SdKOkGamehelper.Instance.Buy (MainGame.AppConfig.noadsID, () => PlayerPrefs.SetInt ("noads", 1));
 	}
 
 	// Update is called once per frame

@@ -41,17 +41,30 @@ namespace UnityEngine
         public static Dictionary<string, Func<string, string>> Hosts = new Dictionary<string, Func<string, string>>();
         public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed).ToArray(); } }
 
-        /// <summary>A fresh start: static state of the game's types as a new process has it.</summary>
+        static readonly Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
+
+        /// <summary>
+        /// A fresh start: the static fields of the game's types go back to the values they had at the
+        /// first start (collections made anew), as in a new process.
+        /// </summary>
         public static void Reset(string dataPath, RuntimePlatform platform, int width = 720, int height = 1280)
         {
             Debug.Close();
-            foreach (Type t in typeof(Engine).Assembly.GetTypes())
+            if (initial.Count == 0)
+                foreach (Type t in typeof(Engine).Assembly.GetTypes())
+                {
+                    if (t.IsGenericTypeDefinition || t.Name.Contains("<")) continue;
+                    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) initial[f] = f.GetValue(null);
+                }
+            foreach (var pair in initial)
             {
-                if (t.IsGenericTypeDefinition || t.Name.Contains("<") || t.Name == "Program") continue;
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+                object v = pair.Value;
+                if (v is ICollection && v.GetType().GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(v.GetType());
+                pair.Key.SetValue(null, v);
             }
+            Random.rng = new System.Random(7);
             Engine.dataPath = System.IO.Path.GetFullPath(dataPath);
             System.IO.Directory.CreateDirectory(Engine.dataPath);
             Engine.platform = platform;
@@ -391,7 +404,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly) continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
