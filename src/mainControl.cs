@@ -210,7 +210,7 @@ public class mainControl : MonoBehaviour {
 				audio_resource.Play ();
 			}
 		}
-		if (m_canvas.GetComponent<RollyCanvas> ().getPlayer ().gameObject.activeSelf && Global.runTag) {
+		if (m_canvas.GetComponent<RollyCanvas> ().getPlayer ().gameObject.activeSelf && Global.runTag && Time.timeScale > 0) {
 			audio_resource.clip = bgAudio [1];
 			if (!audio_resource.isPlaying) {
 				audio_resource.Play ();

@@ -35,7 +35,6 @@ public class stopLayerControl : MonoBehaviour
 
     private void Start()
     {
-        initProgress();
     }
 
     void InitUI()

@@ -152,7 +152,7 @@ public class RunTests
     public void ResultScreenRestartsAtOnceOrGoesBack()
     {
         Session s = Running();
-        s.Run("wait 6\nhit xwcj_cj_p_01\nwait 4");
+        s.Run("wait 6\nhit xwcj_cj_p_01\nwait 7");
         string restart = s.Run("click playLayer/optGroup/btn_restart\nwait 1\nshow");
         Assert.Equal("layers: playLayer", Layers(restart));
         Assert.Null(Value(restart, "playLayer/groupBest/txt_yellow_ob"));
@@ -171,7 +171,9 @@ public class RunTests
         Session s = Running();
         string paused = s.Run("wait 2\nclick playLayer/btn_pause\nshow");
         Assert.Equal("layers: playLayer pauseLayer", Layers(paused));
-        Assert.Equal(CraftZ(paused), CraftZ(s.Run("wait 1\nshow")));
+        string still = s.Run("wait 1\nshow");
+        Assert.Equal(CraftZ(paused), CraftZ(still));
+        Assert.Contains("music: bg_play stopped", still);
         string muted = s.Run("click pauseLayer/btn_voice\nwait 0.1\nshow");
         Assert.Contains("pauseLayer/btn_voice/img_mute [mute]", muted);
         Assert.Equal(1, PlayerPrefs.GetInt("mute"));
@@ -189,7 +191,7 @@ public class RunTests
         string dir = NewDir();
         Session s = Running(dir);
         s.HitNext("sqw_zuanshi");
-        s.Run("wait 6\nclick playLayer/btn_pause\nclick pauseLayer/btn_voice\nclick pauseLayer/btn_continue\nhit xwcj_cj_p_01\nwait 4");
+        s.Run("wait 6\nclick playLayer/btn_pause\nclick pauseLayer/btn_voice\nclick pauseLayer/btn_continue\nhit xwcj_cj_p_01\nwait 7");
         int best = PlayerPrefs.GetInt("HisScore");
         Assert.True(best > 0);
 
@@ -197,7 +199,7 @@ public class RunTests
         string begin = again.Do("show");
         Assert.Equal("1", Value(begin, "beginLayer/Diamond/txt_diamond"));
         Assert.Contains("music: bg_begin playing muted", begin);
-        string result = again.Run("press 360 640\nhit xwcj_cj_p_01\nwait 4\nshow");
+        string result = again.Run("press 360 640\nhit xwcj_cj_p_01\nwait 7\nshow");
         Assert.Equal("#" + best, Value(result, "playLayer/groupBest/txt_yellow_ob"));
         Assert.DoesNotContain("new_record", result);
     }

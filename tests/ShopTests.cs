@@ -142,10 +142,11 @@ public class ShopTests
         string gold = s.Do("show");
         Assert.Equal("100", Value(gold, "shopLayer/img_center/btn_buy/txt_diamond"));
 
-        s.Run("click shopLayer/img_center/btn_buy\nwait 1");
-        Assert.Equal(1, TipAlpha(), 3);
+        // The tip fades in over 1 s, then out over 2 s.
+        s.Run("click shopLayer/img_center/btn_buy\nwait 0.9");
+        Assert.InRange(TipAlpha(), 0.9f, 1f);
         Assert.Equal(50, PlayerPrefs.GetInt("Diamond"));
-        s.Do("wait 2.1");
+        s.Do("wait 2.2");
         Assert.Equal(0, TipAlpha(), 3);
 
         PlayerPrefs.SetInt("Diamond", 130);

@@ -6,7 +6,7 @@ using DG.Tweening.Core;
 
 namespace DG.Tweening
 {
-    /// <summary>A running tween: eases from the start value to the end over its duration, then sets the end exactly.</summary>
+    /// <summary>A running tween: eases out (quadratic) from the start value to the end over its duration, ending exactly at the end.</summary>
     public class Tweener
     {
         readonly Action<float> apply;
@@ -24,7 +24,7 @@ namespace DG.Tweening
         {
             elapsed += dt;
             float t = duration > 0 ? Mathf.Min(elapsed / duration, 1f) : 1f;
-            apply(t >= 1f ? 1f : 1f - (1f - t) * (1f - t));
+            apply(1f - (1f - t) * (1f - t));
             return t >= 1f;
         }
     }

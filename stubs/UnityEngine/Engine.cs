@@ -302,6 +302,8 @@ namespace UnityEngine
             bool more = false;
             Guard(() => more = r.body.MoveNext());
             if (!more || !routines.Contains(r)) { Finish(r); return; }
+            routines.Remove(r);
+            routines.Add(r);
             r.frame = frameCount;
             r.wait = r.body.Current;
             if (r.wait is WaitForSecondsRealtime wr) r.until = realTime + wr.seconds - 1e-6;
