@@ -119,6 +119,7 @@ public class shopLayerControl : MonoBehaviour
             // The gem cost is taken here and the lock overlay hidden, but no "_lock" key is
             // written, so after a reload the item shows as locked again.
             PlayerPrefs.SetInt("Diamond", dia - Global.shopList[cur_unlcok_shop_index].buy);
+            DisplayDiamond();
         }
         else
         {
@@ -135,6 +136,7 @@ public class shopLayerControl : MonoBehaviour
             GameObject imgLock = imgCur.transform.Find("img_lock").gameObject;
             imgLock.gameObject.SetActive(false);
             PlayerPrefs.SetInt("Diamond", dia - Global.cjList[cur_unlcok_cj_index].buy);
+            DisplayDiamond();
         }
         else
         {

@@ -25,7 +25,9 @@ public static partial class Scene
         ShopUi("btn_add", diamond, 90, 0).AddComponent<Button>();
 
         Transform center = ShopUi("img_center", shop, 0, 0).transform;
-        ShopUi("Tips", center, 0, -500).AddComponent<Image>().color = new Color(1, 1, 1, 0);
+        Image tips = ShopUi("Tips", center, 0, -500).AddComponent<Image>();
+        tips.sprite = Resources.Load<Sprite>("sprite/shop/tips");
+        tips.color = new Color(1, 1, 1, 0);
         ShopTip(center, "img_yuankuang", "score", 20).AddComponent<Image>();
         ShopTip(center, "btn_buy", "txt_diamond", 20).AddComponent<Button>();
         ShopTip(center, "img_yuankuangCj", "score", -400).AddComponent<Image>();

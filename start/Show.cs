@@ -65,9 +65,10 @@ public static partial class Scene
         if (text != null && !string.IsNullOrEmpty(text.text))
             sb.AppendLine(path + "=" + text.text);
         Image image = t.GetComponent<Image>();
-        if (image != null && (image.sprite != null || image.fillAmount < 1))
+        if (image != null && image.color.a > 0 && (image.sprite != null || image.fillAmount < 1))
             sb.AppendLine(path + " [" + (image.sprite == null ? "" : image.sprite.name) + "]"
-                + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("F2", CultureInfo.InvariantCulture) : ""));
+                + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("F2", CultureInfo.InvariantCulture) : "")
+                + (image.color.a < 1 ? " alpha " + image.color.a.ToString("F2", CultureInfo.InvariantCulture) : ""));
         foreach (Transform child in Children(t))
             if (child.gameObject.activeSelf)
                 Walk(child, path + "/" + child.name, sb);

@@ -152,6 +152,7 @@ public class ShopTests
         PlayerPrefs.SetInt("Diamond", 130);
         string bought = s.Run("click shopLayer/img_center/btn_buy\nwait 0.1\nshow");
         Assert.Equal(30, PlayerPrefs.GetInt("Diamond"));
+        Assert.Equal("30", Value(bought, "shopLayer/img_top/Diamond/txt_diamond"));
         Assert.False(Locked(bought, Craft + "8"));
         Assert.Contains("material feinier color 240_200_40_255", bought);
         Assert.Equal(0, TipAlpha(), 3);
