@@ -64,6 +64,9 @@ public static partial class Scene
         Text text = t.GetComponent<Text>();
         if (text != null && !string.IsNullOrEmpty(text.text))
             sb.AppendLine(path + "=" + text.text);
+        Toggle toggle = t.GetComponent<Toggle>();
+        if (toggle != null && toggle.isOn)
+            sb.AppendLine(path + " on, mark " + Children(t.parent).Where(c => c.gameObject.activeSelf).ToList().IndexOf(t));
         Image image = t.GetComponent<Image>();
         if (image != null && image.color.a > 0 && (image.sprite != null || image.fillAmount < 1))
             sb.AppendLine(path + " [" + (image.sprite == null ? "" : image.sprite.name) + "]"
