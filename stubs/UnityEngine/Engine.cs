@@ -307,7 +307,6 @@ namespace UnityEngine
             r.frame = frameCount;
             r.wait = r.body.Current;
             if (r.wait is WaitForSecondsRealtime wr) r.until = realTime + wr.seconds - 1e-6;
-            else if (r.wait is WaitForSeconds ws) r.until = time + ws.seconds - 1e-6;
         }
 
         static void Resume(bool endOfFrame)
@@ -320,7 +319,6 @@ namespace UnityEngine
                 if (w is WaitForEndOfFrame) go = endOfFrame;
                 else if (endOfFrame || r.frame == frameCount) go = false;
                 else if (w is WaitForSecondsRealtime) go = realTime >= r.until;
-                else if (w is WaitForSeconds) go = time >= r.until;
                 else if (w is CustomYieldInstruction cy) go = !cy.keepWaiting;
                 else if (w is Coroutine co) go = co.done;
                 else go = true;
@@ -435,10 +433,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.deltaTime; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
         public static float time { get { return Engine.time; } }
         public static float realtimeSinceStartup { get { return Engine.realTime; } }
-        public static int frameCount { get { return Engine.frameCount; } }
         public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = value; } }
     }
 
@@ -456,7 +452,7 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Engine.dataPath; } }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -487,7 +483,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return position; } }
         public static bool GetMouseButtonDown(int button) { return button == 0 && pressed; }
-        public static bool GetMouseButton(int button) { return button == 0 && down; }
         public static int touchCount { get { return touching ? 1 : 0; } }
         public static Touch GetTouch(int index) { return touch; }
     }

@@ -72,7 +72,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { values[name] = value; }
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetFloat(string name, float value) { values[name] = value; }
-        public float GetFloat(string name) { return Get(name, 0f); }
         public void SetVector(string name, Vector4 value) { values[name] = value; }
         public Vector4 GetVector(string name) { return Get(name, new Vector4()); }
         public void SetTexture(string name, Texture value) { values[name] = value; }
@@ -80,7 +79,6 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) { values[name + "_ST.offset"] = value; }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
         public void SetTextureScale(string name, Vector2 value) { values[name + "_ST.scale"] = value; }
-        public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
         public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
     }
 
@@ -225,11 +223,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { texture = texture, name = texture.name };
         }
     }
 

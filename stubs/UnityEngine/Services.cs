@@ -19,7 +19,6 @@ namespace UnityEngine
 
         internal static void Close() { if (log != null) log.Dispose(); log = null; }
         public static void Log(object message) { Write("", message); }
-        public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
     }
 
@@ -36,7 +35,6 @@ namespace UnityEngine
         }
 
         public static void Save() { File.WriteAllText(File_, JsonConvert.SerializeObject(store)); }
-        public static bool HasKey(string key) { return store.ints.ContainsKey(key) || store.strings.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { int v; return store.ints.TryGetValue(key, out v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { string v; return store.strings.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { store.ints[key] = value; store.strings.Remove(key); Save(); }
@@ -85,12 +83,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
-    public class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     public class WaitForEndOfFrame : YieldInstruction { }
