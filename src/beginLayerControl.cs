@@ -41,5 +41,6 @@ public class beginLayerControl : MonoBehaviour {
 		gameObject.SetActive (false);
 		transform.parent.GetComponent<RollyCanvas> ().m_sphere.gameObject.SetActive (false);
 		transform.parent.GetComponent<RollyCanvas> ().getBuy ().SetActive (true);
+		transform.parent.GetComponent<RollyCanvas> ().getBuy ().GetComponent<BuyLayer> ().DisplayDiamond ();
 	}
 }

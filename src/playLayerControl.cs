@@ -662,7 +662,7 @@ public class playLayerControl : MonoBehaviour {
         }
     }
 
-    private void OnDisbale() {
+    private void OnDisable() {
         _count = 0;
     }
 

@@ -116,9 +116,8 @@ public class shopLayerControl : MonoBehaviour
             imgCur.color = new Color(1, 1, 1);
             GameObject imgLock = imgCur.transform.Find("img_lock").gameObject;
             imgLock.gameObject.SetActive(false);
-            // The gem cost is taken here and the lock overlay hidden, but no "_lock" key is
-            // written, so after a reload the item shows as locked again.
             PlayerPrefs.SetInt("Diamond", dia - Global.shopList[cur_unlcok_shop_index].buy);
+            PlayerPrefs.SetInt(Global.shopList[cur_unlcok_shop_index].id + "_lock", 1);
             DisplayDiamond();
         }
         else
@@ -136,6 +135,7 @@ public class shopLayerControl : MonoBehaviour
             GameObject imgLock = imgCur.transform.Find("img_lock").gameObject;
             imgLock.gameObject.SetActive(false);
             PlayerPrefs.SetInt("Diamond", dia - Global.cjList[cur_unlcok_cj_index].buy);
+            PlayerPrefs.SetInt(Global.cjList[cur_unlcok_cj_index].id + "_lock_cj", 1);
             DisplayDiamond();
         }
         else

@@ -76,7 +76,10 @@ public class SdkTests
         Assert.Equal("layers: beginLayer", Layers(begin));
         Assert.Equal("1607", Value(begin, "beginLayer/Diamond/txt_diamond"));
         Assert.Contains("craft: on", begin);
-        Assert.Equal("layers: playLayer", Layers(s.Run("press 360 640\nshow")));
+        // Gems got in the shop show when the store opens again.
+        string again = s.Run("click beginLayer/btn_shop\nwait 1.2\nclick shopLayer/img_top/Diamond/btn_add\nwait 0.1\nclick shopLayer/img_top/btn_back\nwait 1\nclick beginLayer/Diamond/btn_add\nshow");
+        Assert.Equal("1617", Value(again, "buyLayer/img_top/txt_diamond"));
+        Assert.Equal("layers: playLayer", Layers(s.Run("click buyLayer/img_top/btn_back\nwait 1\npress 360 640\nshow")));
         Assert.Empty(Engine.Errors);
     }
 

@@ -149,15 +149,21 @@ public class ShopTests
         s.Do("wait 2.2");
         Assert.Equal(0, TipAlpha(), 3);
 
-        PlayerPrefs.SetInt("Diamond", 130);
-        string bought = s.Run("click shopLayer/img_center/btn_buy\nwait 0.1\nshow");
-        Assert.Equal(30, PlayerPrefs.GetInt("Diamond"));
-        Assert.Equal("30", Value(bought, "shopLayer/img_top/Diamond/txt_diamond"));
+        // Bought while the carousel still moves on to the next item, which stays locked.
+        PlayerPrefs.SetInt("Diamond", 230);
+        string bought = s.Run("click " + Craft + "9\nwait 0.12\nclick shopLayer/img_center/btn_buy\nwait 0.6\nshow");
+        Assert.Equal(130, PlayerPrefs.GetInt("Diamond"));
+        Assert.Equal("130", Value(bought, "shopLayer/img_top/Diamond/txt_diamond"));
         Assert.False(Locked(bought, Craft + "8"));
-        Assert.Contains("material feinier color 240_200_40_255", bought);
+        Assert.True(Locked(bought, Craft + "9"));
         Assert.Equal(0, TipAlpha(), 3);
+        // Ice (100 gems) likewise on the scene carousel.
+        s.Run("click " + Scenes + "4\nwait 0.6\nclick " + Scenes + "5\nwait 0.6\nclick " + Scenes + "6\nwait 0.12\nclick shopLayer/img_center/btn_buycj\nwait 0.6");
+        Assert.Equal(30, PlayerPrefs.GetInt("Diamond"));
 
-        Assert.False(Locked(Shop(dir, diamonds: 30).Do("show"), Craft + "8"));
+        string again = Shop(dir, diamonds: 30).Do("show");
+        Assert.False(Locked(again, Craft + "8"));
+        Assert.False(Locked(again, Scenes + "5"));
         Assert.Empty(Engine.Errors);
     }
 
