@@ -17,7 +17,7 @@ public class PlaneModuleControl : MonoBehaviour
         Vector2 viewPos = Camera.main.WorldToViewportPoint(worldPos);
         Vector3 dir = (worldPos - camTransform.position).normalized;
         float dot = Vector3.Dot(camTransform.forward, dir);
-        if (dot > -1 && viewPos.x >= -0 && viewPos.x <= 1 && viewPos.y >= -0 && viewPos.y <= 1)
+        if (dot > 0 && viewPos.x >= -0 && viewPos.x <= 1 && viewPos.y >= -0 && viewPos.y <= 1)
         {
             return true;
         }

@@ -120,7 +120,7 @@ public class SphereControl : MonoBehaviour
 
     /// <summary>
     /// Builds a fresh material from the named resource, carrying over the current main texture when
-    /// the keyword is on, so the shared asset is not edited.
+    /// it has one, so the shared asset is not edited.
     /// </summary>
     public void SetMateriaByName(string matName)
     {
@@ -129,7 +129,7 @@ public class SphereControl : MonoBehaviour
         Material sourceMats = renderer.sharedMaterial;//获取原始材质的shader和属性  
         Material newMat = new Material(loadSource);
         //将原始材质球像贴图拷贝到新的shader贴图  
-        if (newMat.IsKeywordEnabled("_MainTex"))
+        if (newMat.HasProperty("_MainTex"))
         {
             newMat.SetTexture("_MainTex", sourceMats.GetTexture("_MainTex"));
         }
@@ -230,6 +230,10 @@ public class SphereControl : MonoBehaviour
                     m_down = true;
                     m_startPos = Input.mousePosition;
                 }
+                else if (!Input.GetMouseButton(0))
+                {
+                    m_down = false;
+                }
             }
             if (m_down)
             {
@@ -278,7 +282,7 @@ public class SphereControl : MonoBehaviour
                 // starting play.
                 if (Input.GetTouch(0).phase == TouchPhase.Ended)
                 {
-                    if (Input.GetTouch(0).position.y > posY && Input.mousePosition.y < posY_1)
+                    if (Input.GetTouch(0).position.y > posY && Input.GetTouch(0).position.y < posY_1)
                     {
                         m_down = true;
                         if (!Global.login)
@@ -289,7 +293,7 @@ public class SphereControl : MonoBehaviour
                         }
                         else if (m_gameStart)//判断是否死亡
                         {
-                            if (Input.GetTouch(0).position.y > posY && Input.mousePosition.y < posY_1)//游戏刚开始，首次点击屏幕
+                            if (Input.GetTouch(0).position.y > posY && Input.GetTouch(0).position.y < posY_1)//游戏刚开始，首次点击屏幕
                             {
                                 if (Global.login)
                                 {
@@ -308,7 +312,7 @@ public class SphereControl : MonoBehaviour
 
             if (m_gameStart && Input.touchCount > 0)//判断是否死亡
             {
-                if (Input.GetTouch(0).position.y > posY && Input.mousePosition.y < posY_1)
+                if (Input.GetTouch(0).position.y > posY && Input.GetTouch(0).position.y < posY_1)
                 {
                     // Began only records the anchor; play starts on the first Moved phase, and
                     // only once logged in.

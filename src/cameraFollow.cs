@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class cameraFollow : MonoBehaviour {
@@ -41,9 +42,10 @@ public class cameraFollow : MonoBehaviour {
 		// The scroll in ShaderChange starts from offset (1,1) and runs down towards -1.
 		mat.SetTextureOffset ("_uv", new Vector2 (1f,1f));
 
-		// Scale is stored as "x,y"; float.Parse throws if a part is missing or not a number.
+		// Scale is stored as "x,y" with dotted decimals, whatever the device's locale; float.Parse
+		// throws if a part is missing or not a number.
 		string[] scale = Global.cjList [cir].scale.Split(',');
-		mat.SetTextureScale ("_uv", new Vector2 (float.Parse (scale [0]), float.Parse (scale [1])));
+		mat.SetTextureScale ("_uv", new Vector2 (float.Parse (scale [0], CultureInfo.InvariantCulture), float.Parse (scale [1], CultureInfo.InvariantCulture)));
 
 		// Colour is stored as "r_g_b_a" in 0-255 units and is divided by 255 below, so
 		// "255_128_0_255" gives (1, 0.502, 0, 1).
@@ -52,13 +54,13 @@ public class cameraFollow : MonoBehaviour {
 		// _v_FX.
 		string[] uv_params = Global.cjList [cir].uv_params.Split (',');
 		string[] maskscale = Global.cjList [cir].maskscale.Split (',');
-		mat.SetTextureScale ("_mask", new Vector2 (float.Parse (maskscale [0]), float.Parse (maskscale [1])));
+		mat.SetTextureScale ("_mask", new Vector2 (float.Parse (maskscale [0], CultureInfo.InvariantCulture), float.Parse (maskscale [1], CultureInfo.InvariantCulture)));
 
-		mat.SetFloat ("_h_w", float.Parse (uv_params [0]));
-		mat.SetFloat ("_h_opacity", float.Parse (uv_params [1]));
-		mat.SetFloat ("_speedtime", float.Parse (uv_params [2]));
-		mat.SetFloat ("_u_FX", float.Parse (uv_params [3]));
-		mat.SetFloat ("_v_FX", float.Parse (uv_params [4]));
+		mat.SetFloat ("_h_w", float.Parse (uv_params [0], CultureInfo.InvariantCulture));
+		mat.SetFloat ("_h_opacity", float.Parse (uv_params [1], CultureInfo.InvariantCulture));
+		mat.SetFloat ("_speedtime", float.Parse (uv_params [2], CultureInfo.InvariantCulture));
+		mat.SetFloat ("_u_FX", float.Parse (uv_params [3], CultureInfo.InvariantCulture));
+		mat.SetFloat ("_v_FX", float.Parse (uv_params [4], CultureInfo.InvariantCulture));
 			
 		transform.GetComponent<Camera> ().backgroundColor = new Color (float.Parse (rgba [0]) / 255, float.Parse (rgba [1]) / 255, float.Parse (rgba [2]) / 255, float.Parse (rgba [3]) / 255);
 
@@ -135,11 +137,11 @@ public class cameraFollow : MonoBehaviour {
 
 
 	/// <summary>
-	/// The boost is 1.5 times the normal speed: 5.4 up to count 60, and for count 90 it is (3.6 +
+	/// The boost is 1.5 times the normal speed: 5.4 below count 60, and for count 90 it is (3.6 +
 	/// 0.5*2)*1.5 = 6.9.
 	/// </summary>
 	public void setCameraSpeed() {
-		if (Global.count <=60) {
+		if (Global.count <60) {
 			speed = 5.4f;
 		} else {
 			// Integer division happens before Floor, so (count-30)/30 is already truncated; for
@@ -150,13 +152,13 @@ public class cameraFollow : MonoBehaviour {
 
     public void resetSpeed()
     {
-        if (Global.count <= 60)
+        if (Global.count < 60)
         {
             speed = 3.6f;
         }
         else
         {
-            // For count 60 the speed is 3.6 + 0.5*1 = 4.1, but the branch above returns 3.6 at 60.
+            // For count 60 the speed is 3.6 + 0.5*1 = 4.1, as Update sets it.
             speed = 3.6f + 0.5f * Mathf.Floor((Global.count - 30) / 30);
         }
     }

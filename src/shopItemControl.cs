@@ -29,25 +29,26 @@ public class shopItemControl : MonoBehaviour {
                 if (screen.x > 355 * (Screen.width / 720f))
                 {
                     // 142 is one slot width, so a side item at 0.55 scroll one slot toward centre;
-                    // edge items at 0.45 scroll two (284).
-                    content.DOLocalMoveX(content.localPosition.x - 142, 0.5f);
+                    // edge items at 0.45 scroll two (284), counted from the slot nearest the
+                    // content, so a tap during a scroll still ends on a slot.
+                    content.DOLocalMoveX(Mathf.Round(content.localPosition.x / 142) * 142 - 142, 0.5f);
                     
                 }
                 else if (screen.x < 230 * (Screen.width / 720f))
                 {
-                    content.DOLocalMoveX(content.localPosition.x + 142, 0.5f);
+                    content.DOLocalMoveX(Mathf.Round(content.localPosition.x / 142) * 142 + 142, 0.5f);
                 }
             }
             if (img_goods.localScale.x == 0.45f)
             {
                 if (screen.x > 567 * (Screen.width / 720f))
                 {
-                    content.DOLocalMoveX(content.localPosition.x - 284, 0.5f);
+                    content.DOLocalMoveX(Mathf.Round(content.localPosition.x / 142) * 142 - 284, 0.5f);
 
                 }
                 else if (screen.x < 71 * (Screen.width / 720f))
                 {
-                    content.DOLocalMoveX(content.localPosition.x + 284, 0.5f);
+                    content.DOLocalMoveX(Mathf.Round(content.localPosition.x / 142) * 142 + 284, 0.5f);
                 }
             }
 
@@ -56,13 +57,13 @@ public class shopItemControl : MonoBehaviour {
     private void LateUpdate()
     {
         screen = c.WorldToScreenPoint(transform.position);
-        // Bands, in 720-wide units: outside 71..567 is the edge size 0.45, 71..230 and 355..497
+        // Bands, in 720-wide units: outside 71..567 is the edge size 0.45, 71..230 and 355..567
         // are the side size 0.55, and 230..355 is the centre at 0.7; exact boundary values match
         // no branch and keep the previous scale.
         if (screen.x < 71* (Screen.width / 720f) || screen.x > 567f * (Screen.width / 720f)) {
             img_goods.localScale = new Vector3(0.45f, 0.45f, 1f);
         }
-        else if((screen.x > 71f*(Screen.width/720f) && screen.x < 230*(Screen.width / 720f)) || (screen.x > 355 * (Screen.width / 720f) && screen.x < 497 * (Screen.width / 720f)))
+        else if((screen.x > 71f*(Screen.width/720f) && screen.x < 230*(Screen.width / 720f)) || (screen.x > 355 * (Screen.width / 720f) && screen.x < 567 * (Screen.width / 720f)))
         {
             img_goods.localScale = new Vector3(0.55f, 0.55f, 1f);
         }

@@ -54,7 +54,8 @@ public class shopLayerControl : MonoBehaviour
         }
     }
     /// <summary>
-    /// Fetches the server time and hands the response text to SplitTime once the request is done.
+    /// Fetches the server time and hands the response text to SplitTime once the request has
+    /// succeeded; a failed request leaves the saved date and count alone.
     /// </summary>
     IEnumerator GetTime()
     {
@@ -64,7 +65,8 @@ public class shopLayerControl : MonoBehaviour
         {
             yield return www;
         }
-        SplitTime(www.text);
+        if (string.IsNullOrEmpty(www.error))
+            SplitTime(www.text);
     }
     /// <summary>
     /// Only the part before the first space is compared and stored; when it differs from the saved
@@ -118,6 +120,7 @@ public class shopLayerControl : MonoBehaviour
             imgLock.gameObject.SetActive(false);
             PlayerPrefs.SetInt("Diamond", dia - Global.shopList[cur_unlcok_shop_index].buy);
             PlayerPrefs.SetInt(Global.shopList[cur_unlcok_shop_index].id + "_lock", 1);
+            btn_buy_skin.gameObject.SetActive(false);
             DisplayDiamond();
         }
         else
@@ -136,6 +139,7 @@ public class shopLayerControl : MonoBehaviour
             imgLock.gameObject.SetActive(false);
             PlayerPrefs.SetInt("Diamond", dia - Global.cjList[cur_unlcok_cj_index].buy);
             PlayerPrefs.SetInt(Global.cjList[cur_unlcok_cj_index].id + "_lock_cj", 1);
+            btn_buy_cj.gameObject.SetActive(false);
             DisplayDiamond();
         }
         else
@@ -422,6 +426,7 @@ public class shopLayerControl : MonoBehaviour
     {
         Debug.Log("OnBack");
         cur_unlcok_shop_index = -1;
+        btn_buy_skin.gameObject.SetActive(false);
         getDiamondEffect.SetActive(false);
         Global.runTag = false;
         gameObject.SetActive(false);
@@ -459,7 +464,7 @@ public class shopLayerControl : MonoBehaviour
     void Update()
     {
         // Each ad watched pays 10 gems, at most 24 times until the saved date changes; beyond that
-        // the flag stays set and nothing is paid.
+        // the ad pays nothing.
         if (addDimondTag && PlayerPrefs.GetInt("seeCount") < 24)
         {
             Debug.LogError("<<<<<<addDimondTag<<<<<<<");
@@ -473,6 +478,7 @@ public class shopLayerControl : MonoBehaviour
             addDimondTag = false;
             PlayerPrefs.SetInt("seeCount", PlayerPrefs.GetInt("seeCount") + 1);
         }
+        addDimondTag = false;
     }
     void LateUpdate()
     {

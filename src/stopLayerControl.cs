@@ -152,8 +152,9 @@ public class stopLayerControl : MonoBehaviour
     private void onBtnCostDiamond(GameObject ob)
     {
         int dia = PlayerPrefs.GetInt("Diamond");
-        // Revive costs 20 stored diamonds; with fewer nothing happens.
-        if (dia >= 20)
+        // Revive costs 20 stored diamonds; with fewer, or once this run's revive is used, nothing
+        // happens.
+        if (dia >= 20 && Global.resumeCount == 0)
         {
             PlayerPrefs.SetInt("Diamond", dia - 20);
             HandleDisplay();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -93,6 +94,9 @@ public class ShopTests
         Assert.Equal(-142, ContentX("ScrollView_cj"), 3);
         s.Run("click " + Scenes + "1\nwait 0.6");
         Assert.Equal(142, ContentX("ScrollView_cj"), 3);
+        // A tap on the next item while the carousel still moves ends on that item's slot.
+        s.Run("click " + Craft + "4\nwait 0.2\nclick " + Craft + "5\nwait 0.6");
+        Assert.Equal(-426, ContentX("ScrollView"), 3);
         Assert.Empty(Engine.Errors);
     }
 
@@ -121,10 +125,14 @@ public class ShopTests
         Assert.Contains("texture canyon", canyon.Split('\n').First(l => l.StartsWith("scene: ")));
         s.Do("click shopLayer/img_top/btn_back");
 
+        // The next start on a device whose locale writes decimals with a comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
         Session again = Begin(dir);
         string shown = again.Do("show");
+        CultureInfo.CurrentCulture = culture;
         Assert.Contains("material zhifeiji texture paper", shown);
-        Assert.Contains("texture canyon", shown.Split('\n').First(l => l.StartsWith("scene: ")));
+        Assert.Contains("scene: background 60_30_10_255 texture canyon", shown);
         again.Run("click beginLayer/btn_shop\nwait 1.2");
         Assert.Equal(-426, ContentX("ScrollView"), 3);
         Assert.Equal(-142, ContentX("ScrollView_cj"), 3);
@@ -149,9 +157,10 @@ public class ShopTests
         s.Do("wait 2.2");
         Assert.Equal(0, TipAlpha(), 3);
 
-        // Bought while the carousel still moves on to the next item, which stays locked.
+        // Bought while the carousel still moves on to the next item, which stays locked; a second
+        // press at once buys nothing more.
         PlayerPrefs.SetInt("Diamond", 230);
-        string bought = s.Run("click " + Craft + "9\nwait 0.12\nclick shopLayer/img_center/btn_buy\nwait 0.6\nshow");
+        string bought = s.Run("click " + Craft + "9\nwait 0.12\nclick shopLayer/img_center/btn_buy\nclick shopLayer/img_center/btn_buy\nwait 0.6\nshow");
         Assert.Equal(130, PlayerPrefs.GetInt("Diamond"));
         Assert.Equal("130", Value(bought, "shopLayer/img_top/Diamond/txt_diamond"));
         Assert.False(Locked(bought, Craft + "8"));

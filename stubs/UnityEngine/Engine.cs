@@ -482,6 +482,7 @@ namespace UnityEngine
         }
 
         public static Vector3 mousePosition { get { return position; } }
+        public static bool GetMouseButton(int button) { return button == 0 && down; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && pressed; }
         public static int touchCount { get { return touching ? 1 : 0; } }
         public static Touch GetTouch(int index) { return touch; }

@@ -52,18 +52,16 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A property bag: textures, colours, floats, vectors, texture offsets and scales, keywords.</summary>
+    /// <summary>A property bag: textures, colours, floats, vectors, texture offsets and scales.</summary>
     public class Material : Object
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        readonly HashSet<string> keywords = new HashSet<string>();
 
         public Material() { }
         public Material(Material source)
         {
             name = source.name;
             values = new Dictionary<string, object>(source.values);
-            keywords = new HashSet<string>(source.keywords);
         }
 
         T Get<T>(string key, T fallback) { object v; return values.TryGetValue(key, out v) ? (T)v : fallback; }
@@ -79,7 +77,7 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) { values[name + "_ST.offset"] = value; }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
         public void SetTextureScale(string name, Vector2 value) { values[name + "_ST.scale"] = value; }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
+        public bool HasProperty(string name) { return values.ContainsKey(name); }
     }
 
     public class Renderer : Component
