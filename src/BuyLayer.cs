@@ -15,7 +15,7 @@ public class BuyLayer : MonoBehaviour
 
     public GameObject getDiamondEffect;
     
-    private bool addDimondTag = false;
+    private bool addDiamondTag = false;
     
     // Use this for initialization
     void Awake () {
@@ -105,20 +105,20 @@ public class BuyLayer : MonoBehaviour
     }
     void OnAdv(GameObject ob)
     {
-        SdKOkGamehelper.Instance.playAdVedio(onFinied);
+        SdKOkGamehelper.Instance.playAdVideo(onFinished);
     }
 
     //看完广告后执行
-    void onFinied()
+    void onFinished()
     {
         // Only sets a flag; the diamond grant runs in Update on the main thread, so this callback
         // can be raised from outside Unity's frame loop.
-        this.addDimondTag = true;
+        this.addDiamondTag = true;
     }
     
     void Update()
     {
-        if (this.addDimondTag)
+        if (this.addDiamondTag)
         {
             // A missing "Diamond" key reads as 0, so the first grant stores 2.
             PlayerPrefs.SetInt("Diamond",PlayerPrefs.GetInt("Diamond")+2);
@@ -129,7 +129,7 @@ public class BuyLayer : MonoBehaviour
             // an earlier grant.
             this.getDiamondEffect.SetActive(false);
             this.getDiamondEffect.SetActive(true);
-            this.addDimondTag = false;
+            this.addDiamondTag = false;
         }
     }
 }

@@ -16,7 +16,7 @@ public class Global {
 
 	public static bool runTag;
 	public static bool rotateTag = true;
-	public static bool collierTag = true;
+	public static bool colliderTag = true;
 	public static int score;
 	public static bool bCamera = false;
 	public static int cur_equip_shopId;

@@ -9,7 +9,7 @@ using DG.Tweening;
 /// </summary>
 public class PlaneControl: MonoBehaviour
 {
-    private float angel = 0;
+    private float angle = 0;
     private float speed = 1.4f;
     private bool _tag = true;
     private bool _tag_anti = true;
@@ -69,7 +69,7 @@ public class PlaneControl: MonoBehaviour
         m_player = Camera.main.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().m_canvas.GetComponent<RollyCanvas>().getPlayer();
     }
 
-    void GenerateObj(float angel)
+    void GenerateObj(float angle)
     {
         int cur_index = PlayerPrefs.GetInt("cur_equip_index_cj");
         if (cur_index == 0)
@@ -82,15 +82,15 @@ public class PlaneControl: MonoBehaviour
         {
             obj.GetComponent<Renderer>().material.SetColor("_EmissionColor", m_col);
             obj.GetComponent<Renderer>().material.color = new Color(0, 0, 0, 0);
-            obj.transform.eulerAngles = new Vector3(angel, -90f, 90);
+            obj.transform.eulerAngles = new Vector3(angle, -90f, 90);
             obj.transform.localScale = new Vector3(0.0416f, 0.0702f, 0.0416f);
             obj.GetComponent<Renderer>().material.DOFade(1, 1.5f);
         }
         else
         {
-            obj.transform.eulerAngles = new Vector3(180f, 0f, angel);
+            obj.transform.eulerAngles = new Vector3(180f, 0f, angle);
             obj.transform.localScale = new Vector3(0.0416f, 0.0416f, 0.0416f);
-            SetObstacleMateriaByName(obj);
+            SetObstacleMaterialByName(obj);
             setObstacleTexture(obj);
         }
         obj.SetActive(true);
@@ -107,7 +107,7 @@ public class PlaneControl: MonoBehaviour
         obj.GetComponent<MeshRenderer>().sharedMaterial.mainTexture = tex;
     }
 
-    public void SetObstacleMateriaByName(GameObject obj)
+    public void SetObstacleMaterialByName(GameObject obj)
     {
         Renderer render = obj.GetComponent<Renderer>();
         Material mat = Resources.Load<Material>("Materials/" + textureName);
@@ -240,19 +240,19 @@ public class PlaneControl: MonoBehaviour
     /// Each loop adds before generating, so the starting angle itself gets no obstacle: this gives
     /// 22.5, 45, 67.5 and 202.5, 225, 247.5 degrees.
     /// </summary>
-    private void createObstatcleOne()
+    private void createObstacleOne()
     {
-        angel = 0;
-        while (angel < 67.5f)
+        angle = 0;
+        while (angle < 67.5f)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
-        angel = 180;
-        while (angel < 247.5f)
+        angle = 180;
+        while (angle < 247.5f)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
     }
 
@@ -261,7 +261,7 @@ public class PlaneControl: MonoBehaviour
     /// textureMat the angles are 83 to 303 in steps of 22 (11 obstacles); otherwise -22 to 198 in
     /// steps of 22, negated before use.
     /// </summary>
-    private void createObstatcleTwo()
+    private void createObstacleTwo()
     {
         bigQuanTag = true;
         int cur_index = PlayerPrefs.GetInt("cur_equip_index_cj");
@@ -269,20 +269,20 @@ public class PlaneControl: MonoBehaviour
             cur_index = 2;
         if (Global.cjList[cur_index].model == "textureMat")
         {
-            angel = 61;
-            while (angel < 302f)
+            angle = 61;
+            while (angle < 302f)
             {
-                angel += 22f;
-                GenerateObj(angel);
+                angle += 22f;
+                GenerateObj(angle);
             }
         }
         else
         {
-            angel = -44;
-            while (angel < 197f)
+            angle = -44;
+            while (angle < 197f)
             {
-                angel += 22f;
-                GenerateObj(-angel);
+                angle += 22f;
+                GenerateObj(-angle);
             }
         }
     }
@@ -290,82 +290,82 @@ public class PlaneControl: MonoBehaviour
     /// <summary>
     /// Places four obstacles at 90, 180, 270 and 360 degrees.
     /// </summary>
-    private void createObstatcleThree()
+    private void createObstacleThree()
     {
-        angel = 0;
-        while (angel < 360)
+        angle = 0;
+        while (angle < 360)
         {
-            angel += 90;
-            GenerateObj(angel);
+            angle += 90;
+            GenerateObj(angle);
         }
     }
 
-    private void createObstatcleFour()
+    private void createObstacleFour()
     {
-        angel = 0;
-        while (angel < 45f)
+        angle = 0;
+        while (angle < 45f)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
-        angel = 90;
-        while (angel < 135f)
+        angle = 90;
+        while (angle < 135f)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
-        angel = 180;
-        while (angel < 225f)
+        angle = 180;
+        while (angle < 225f)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
-        angel = 270;
-        while (angel < 315f)
+        angle = 270;
+        while (angle < 315f)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
     }
 
     /// <summary>
     /// Three obstacles at 60, 120, 180, then 272.5, 295, 317.5 degrees.
     /// </summary>
-    private void createObstatcleFive()
+    private void createObstacleFive()
     {
-        angel = 0;
-        while (angel < 180f)
+        angle = 0;
+        while (angle < 180f)
         {
-            angel += 60f;
-            GenerateObj(angel);
+            angle += 60f;
+            GenerateObj(angle);
         }
-        angel = 250;
-        while (angel < 317.5f)
+        angle = 250;
+        while (angle < 317.5f)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
     }
 
-    private void createObstatcleSix()
+    private void createObstacleSix()
     {
-        angel = 0;
-        while (angel < 67.5)
+        angle = 0;
+        while (angle < 67.5)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
-        angel = 122.5f;
-        while (angel < 182.5f)
+        angle = 122.5f;
+        while (angle < 182.5f)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
-        angel = 242.5f;
-        while (angel < 302.5f)
+        angle = 242.5f;
+        while (angle < 302.5f)
         {
-            angel += 22.5f;
-            GenerateObj(angel);
+            angle += 22.5f;
+            GenerateObj(angle);
         }
     }
 
@@ -397,29 +397,29 @@ public class PlaneControl: MonoBehaviour
         int _tag = Random.Range(1, 7);
         if (_tag == 1)
         {
-            createObstatcleOne();
+            createObstacleOne();
         }
         if (_tag == 2)
         {
-            createObstatcleTwo();
+            createObstacleTwo();
         }
         if (_tag == 3)
         {
-            createObstatcleThree();
+            createObstacleThree();
         }
         if (_tag == 4)
         {
-            createObstatcleFour();
+            createObstacleFour();
         }
         if (_tag == 5)
         {
-            createObstatcleFive();
+            createObstacleFive();
         }
         if (_tag == 6)
         {
-            createObstatcleSix();
+            createObstacleSix();
         }
-        // The wide layout from createObstatcleTwo gets only a -15..14 degree random tilt and a 30
+        // The wide layout from createObstacleTwo gets only a -15..14 degree random tilt and a 30
         // degree swing; the others get -90..89 degrees and swing 90 degrees.
         if (bigQuanTag)
         {
@@ -511,104 +511,104 @@ public class PlaneControl: MonoBehaviour
     /// Chooses the prop pool by progress; pulse and speed-up items appear only from 21 and 31
     /// sections on.
     /// </summary>
-    private void ProduceProp(float angel)
+    private void ProduceProp(float angle)
     {
         if (Global.count < 11)
         {
-            Produce_10(angel);
+            Produce_10(angle);
             return;
         }
         else if (Global.count < 21)
         {
-            Produce_20(angel);
+            Produce_20(angle);
             return;
         }
         else if (Global.count < 31)
         {
-            Produce_30(angel);
+            Produce_30(angle);
             return;
         }
         else if (Global.count >= 31)
         {
-            Produce_Big_30(angel);
+            Produce_Big_30(angle);
             return;
         }
     }
     /// <summary>
     /// Random.Range(1, 20) gives 1..19: 9 in 19 diamond, 10 in 19 energy.
     /// </summary>
-    private void Produce_10(float angel)
+    private void Produce_10(float angle)
     {
         int _tag = Random.Range(1, 20);
         if (_tag >= 1 && _tag < 10)
         {
             //兑换券
-            GenerateProp(m_diamond, angel);
+            GenerateProp(m_diamond, angle);
         }
         else if (_tag >= 10 && _tag < 20)
         {
-            GenerateProp(m_energy, angel);
+            GenerateProp(m_energy, angle);
         }
     }
 
-    private void Produce_20(float angel)
+    private void Produce_20(float angle)
     {
-        Produce_10(angel);
+        Produce_10(angle);
     }
 
     /// <summary>
     /// Over 1..39: 9 in 39 pulse, 10 in 39 diamond, 20 in 39 energy.
     /// </summary>
-    private void Produce_30(float angel)
+    private void Produce_30(float angle)
     {
         int _tag = Random.Range(1, 40);
         if (_tag >= 1 && _tag < 10)
         {
-            GenerateProp(m_pulse, angel);
+            GenerateProp(m_pulse, angle);
         }
         else if (_tag >= 10 && _tag < 20)
         {
             //兑换券
-            GenerateProp(m_diamond, angel);
+            GenerateProp(m_diamond, angle);
         }
         else if (_tag >= 20 && _tag < 40)
         {
-            GenerateProp(m_energy, angel);
+            GenerateProp(m_energy, angle);
         }
     }
 
     /// <summary>
     /// Over 1..59: 9 pulse, 10 diamond, 20 speed-up, 10 energy out of 59.
     /// </summary>
-    private void Produce_Big_30(float angel)
+    private void Produce_Big_30(float angle)
     {
         int _tag = Random.Range(1, 60);
         if (_tag >= 1 && _tag < 10)
         {
             //能量脉冲
-            GenerateProp(m_pulse, angel);
+            GenerateProp(m_pulse, angle);
         }
         else if (_tag >= 10 && _tag < 20)
         {
             //兑换券
-            GenerateProp(m_diamond, angel);
+            GenerateProp(m_diamond, angle);
         }
         else if (_tag >= 20 && _tag < 40)
         {
             //加速
-            GenerateProp(m_speedup, angel);
+            GenerateProp(m_speedup, angle);
         }
         else if (_tag >= 40 && _tag < 60)
         {
             //能量
-            GenerateProp(m_energy, angel);
+            GenerateProp(m_energy, angle);
         }
     }
 
     /// <summary>
     /// The angle argument has no effect; the prop keeps the position it was placed at in the scene.
     /// </summary>
-    private void GenerateProp(GameObject prop, float angel)
+    private void GenerateProp(GameObject prop, float angle)
     {
         prop.SetActive(true);
     }

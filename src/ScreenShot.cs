@@ -9,7 +9,7 @@ using UnityEngine;
 public static class ScreenShot {
     public static bool isFinish;
 
-    public static void CaptureScreenshotAnsy(Rect rect, string path, MonoBehaviour behaviour) {
+    public static void CaptureScreenshotAsync(Rect rect, string path, MonoBehaviour behaviour) {
         isFinish = false;
         behaviour.StartCoroutine(Capture(rect, path));
     }
@@ -25,7 +25,7 @@ public static class ScreenShot {
         isFinish = true;
     }
 
-    public static string GetScreenShortPath() {
+    public static string GetScreenShotPath() {
         return Application.persistentDataPath + "/ScreenShot.png";
     }
 }

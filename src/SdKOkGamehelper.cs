@@ -55,7 +55,7 @@ public class SdKOkGamehelper
     /// <summary>
     /// Rewarded ad; the reward goes to onReward, or to the shop's ad gems when none is given.
     /// </summary>
-    public void playAdVedio(Action onReward = null)
+    public void playAdVideo(Action onReward = null)
     {
         rewardedAd.Show(onReward ?? Canvas.getShop().OnFinished);
     }
@@ -63,7 +63,7 @@ public class SdKOkGamehelper
     /// <summary>
     /// Rewarded ad whose reward revives the run.
     /// </summary>
-    public void playAdVedio_dead()
+    public void playAdVideo_dead()
     {
         rewardedAd.Show(Canvas.getStop().Finished);
     }

@@ -33,7 +33,7 @@ public static class SdkShareHelper {
         ShareContent content = new ShareContent();
         content.title = "Score";
         content.text = "Score: " + Global.score;
-        content.imagePath = ScreenShot.GetScreenShortPath();
+        content.imagePath = ScreenShot.GetScreenShotPath();
         ssdk.ShareContent(type, content);
     }
 

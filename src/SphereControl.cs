@@ -23,7 +23,7 @@ public class SphereControl : MonoBehaviour
     /// Angle in degrees on the ring; -90 puts the craft at the bottom. Reset to -90 on enable and
     /// on death.
     /// </summary>
-    float m_angel = -90;
+    float m_angle = -90;
     /// <summary>
     /// Cleared by setGameStart(false) on a crash; while false, FingerSwipe returns at once and
     /// swipes are ignored.
@@ -43,7 +43,7 @@ public class SphereControl : MonoBehaviour
     public GameObject effect_hudun_bao;
     public GameObject effect_reward_speed_up;
 
-    GameObject m_collierObj;
+    GameObject m_colliderObj;
 
     GameObject m_fj;
 
@@ -74,7 +74,7 @@ public class SphereControl : MonoBehaviour
     private void OnEnable()
     {
         m_fj.SetActive(true);
-        m_angel = -90;
+        m_angle = -90;
     }
 
     public GameObject getFj()
@@ -101,7 +101,7 @@ public class SphereControl : MonoBehaviour
         {
             return;
         }
-        SetMateriaByName(mat_name);
+        SetMaterialByName(mat_name);
         string mat_type = PlayerPrefs.GetString("mat_type");
         // "mat_type" is either a colour string containing "rgb_" or a texture name under
         // Resources/sprite/airplane.
@@ -122,7 +122,7 @@ public class SphereControl : MonoBehaviour
     /// Builds a fresh material from the named resource, carrying over the current main texture when
     /// it has one, so the shared asset is not edited.
     /// </summary>
-    public void SetMateriaByName(string matName)
+    public void SetMaterialByName(string matName)
     {
         Renderer renderer = m_fj.GetComponent<Renderer>();
         Material loadSource = Resources.Load<Material>(matName);
@@ -256,12 +256,12 @@ public class SphereControl : MonoBehaviour
                     // the ring by 1 degree, e.g. a 30 px drag right adds 10 degrees.
                     if (m_startPos.x - m_endPos.x > 1f)
                     {
-                        m_angel -= (m_startPos.x - m_endPos.x) / 3;
+                        m_angle -= (m_startPos.x - m_endPos.x) / 3;
                         setPosition();
                     }
                     if (m_endPos.x - m_startPos.x > 1f)
                     {
-                        m_angel += (m_endPos.x - m_startPos.x) / 3;
+                        m_angle += (m_endPos.x - m_startPos.x) / 3;
                         setPosition();
                     }
                     // Delta is per step, so the start point follows the pointer.
@@ -338,12 +338,12 @@ public class SphereControl : MonoBehaviour
                         m_endPos = Input.GetTouch(0).position;
                         if (m_startPos.x - m_endPos.x > 1f)
                         {
-                            m_angel -= (m_startPos.x - m_endPos.x) / 3;
+                            m_angle -= (m_startPos.x - m_endPos.x) / 3;
                             setPosition();
                         }
                         if (m_endPos.x - m_startPos.x > 1f)
                         {
-                            m_angel += (m_endPos.x - m_startPos.x) / 3;
+                            m_angle += (m_endPos.x - m_startPos.x) / 3;
                             setPosition();
                         }
                         m_startPos = m_endPos;
@@ -356,19 +356,19 @@ public class SphereControl : MonoBehaviour
     void setPosition()
     {
         // Parent is rotated so the craft faces outward; at angle -90 the parent sits at 0 degrees.
-        transform.parent.eulerAngles = new Vector3(0, 0, m_angel + 90);
+        transform.parent.eulerAngles = new Vector3(0, 0, m_angle + 90);
         // Point on the circle, e.g. angle 0 gives (0.32, 0). 3.14 approximates pi, so angles drift
         // very slightly from exact.
-        float x = m_centerPos.x + radius * Mathf.Cos(m_angel * 3.14f / 180);
-        float y = m_centerPos.y + radius * Mathf.Sin(m_angel * 3.14f / 180);
+        float x = m_centerPos.x + radius * Mathf.Cos(m_angle * 3.14f / 180);
+        float y = m_centerPos.y + radius * Mathf.Sin(m_angle * 3.14f / 180);
         transform.position = new Vector3(x, y, transform.position.z);
         // Counts every steering step that changed position.
         Global.moveCount++;
     }
 
-    public GameObject getCollierParent()
+    public GameObject getColliderParent()
     {
-        return m_collierObj;
+        return m_colliderObj;
     }
 
     private void OnTriggerEnter(Collider other)
@@ -378,7 +378,7 @@ public class SphereControl : MonoBehaviour
         {
             // Crash only counts while collisions are armed; setGameStart and DisableObj toggle
             // this flag.
-            if (Global.collierTag)
+            if (Global.colliderTag)
             {
                 setGameStart(false);
                 m_down = false;
@@ -388,7 +388,7 @@ public class SphereControl : MonoBehaviour
                 dead_effect.SetActive(true);
                 // Grandparent of the obstacle is kept so a revive can destroy the whole obstacle
                 // group.
-                m_collierObj = other.transform.parent.parent.gameObject;
+                m_colliderObj = other.transform.parent.parent.gameObject;
                 DeadHandle();
             }
         }
@@ -481,7 +481,7 @@ public class SphereControl : MonoBehaviour
         // Only diamonds gained since the last revive are added, so a revived run does not bank the
         // earlier part twice.
         PlayerPrefs.SetInt("Diamond", PlayerPrefs.GetInt("Diamond") + (Global.diamond_count - Global.resumeDia));
-        m_angel = -90;
+        m_angle = -90;
         m_canvas.GetComponent<RollyCanvas>().getPlayer().GetComponent<playLayerControl>().IsDisplayBtnPause(false);
         m_canvas.GetComponent<RollyCanvas>().getPlayer().GetComponent<playLayerControl>().IsDisplayTime(false);
         audio_resource.clip = effectAudio[4];
@@ -504,7 +504,7 @@ public class SphereControl : MonoBehaviour
         {
             m_canvas.GetComponent<RollyCanvas>().getStop().HandleDisplay();
         }
-        Global.collierTag = false;
+        Global.colliderTag = false;
         Global.rotateTag = false;
         Global.runTag = false;
         // Disabling this object ends FixedUpdate input until it is enabled again, which also
@@ -527,7 +527,7 @@ public class SphereControl : MonoBehaviour
         Debug.Log("setGameStart");
         m_gameStart = isStart;
         // Collision arming always follows the game state.
-        Global.collierTag = isStart;
+        Global.colliderTag = isStart;
     }
 
     public bool getGameState()

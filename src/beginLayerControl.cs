@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class beginLayerControl : MonoBehaviour {
 	private Button m_btnShop;
 	private Button m_btnAdd;
-	private bool addDimondTag;
+	private bool addDiamondTag;
 
 	void Awake () {
 		m_btnShop = transform.Find ("btn_shop").GetComponent<Button> ();
@@ -28,7 +28,7 @@ public class beginLayerControl : MonoBehaviour {
 	}
 
 	public void Reset () {
-		addDimondTag = false;
+		addDiamondTag = false;
 	}
 
 	void OnShop (GameObject ob) {

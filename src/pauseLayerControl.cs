@@ -86,7 +86,7 @@ public class pauseLayerControl : MonoBehaviour {
 		// cleared.
 		transform.parent.GetComponent<RollyCanvas> ().getPlayer ().setPauseBgPos();
 		this.transform.parent.gameObject.GetComponent<RollyCanvas> ().m_sphere.GetComponent<SphereControl> ().setGameStart (true);
-		Global.collierTag = true;
+		Global.colliderTag = true;
 		Global.rotateTag = true;
 		this.transform.gameObject.SetActive (false);
 	}
@@ -108,7 +108,7 @@ public class pauseLayerControl : MonoBehaviour {
 		mainObj.GetComponent<mainControl> ().m_sphere.gameObject.SetActive (false);
 		mainObj.GetComponent<mainControl> ().m_sphere.GetComponent<SphereControl> ().getFj().SetActive(false);
 		mainObj.GetComponent<mainControl> ().m_sphere.GetComponent<SphereControl> ().stopAllEffects ();
-		Global.collierTag = true;
+		Global.colliderTag = true;
 		transform.parent.GetComponent<RollyCanvas> ().getPlayer ().OnBack (null);
 		this.transform.gameObject.SetActive (false);
 	}

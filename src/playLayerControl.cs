@@ -23,10 +23,10 @@ public class playLayerControl : MonoBehaviour {
     UnityEngine.UI.Text m_txtEnergy;
 
     UnityEngine.GameObject m_objDiamondGroup;
-    UnityEngine.GameObject m_objOPtGroup;
+    UnityEngine.GameObject m_objOptGroup;
     UnityEngine.GameObject m_objBestGroup;
     UnityEngine.GameObject m_speed_up_tip;
-    UnityEngine.GameObject m_sahreNode;
+    UnityEngine.GameObject m_shareNode;
 
     Button m_btnShareWx;
     Button m_btnShareWxZone;
@@ -80,7 +80,7 @@ public class playLayerControl : MonoBehaviour {
     void InitUI()
     {
         m_objDiamondGroup = this.transform.Find("Diamond").gameObject;
-        m_objOPtGroup = this.transform.Find("optGroup").gameObject;
+        m_objOptGroup = this.transform.Find("optGroup").gameObject;
         m_objBestGroup = this.transform.Find("groupBest").gameObject;
         m_speed_up_tip=transform.Find("speed/font_speed").gameObject;
 
@@ -98,14 +98,14 @@ public class playLayerControl : MonoBehaviour {
     }
 
     private void InitShare() {
-        m_sahreNode = this.transform.Find("shareNode").gameObject;
+        m_shareNode = this.transform.Find("shareNode").gameObject;
 
-        m_imgShare= m_sahreNode.transform.Find("img_bg/img").GetComponent<Image>();
+        m_imgShare= m_shareNode.transform.Find("img_bg/img").GetComponent<Image>();
 
-        m_btnShareWx = m_sahreNode.transform.Find("bottom/btn_wx").GetComponent<Button>();
-        m_btnShareWxZone = m_sahreNode.transform.Find("bottom/btn_wxZone").GetComponent<Button>();
-        m_btnShareQq = m_sahreNode.transform.Find("bottom/btn_qq").GetComponent<Button>();
-        m_btnShareQqZone = m_sahreNode.transform.Find("bottom/btn_qqZone").GetComponent<Button>();
+        m_btnShareWx = m_shareNode.transform.Find("bottom/btn_wx").GetComponent<Button>();
+        m_btnShareWxZone = m_shareNode.transform.Find("bottom/btn_wxZone").GetComponent<Button>();
+        m_btnShareQq = m_shareNode.transform.Find("bottom/btn_qq").GetComponent<Button>();
+        m_btnShareQqZone = m_shareNode.transform.Find("bottom/btn_qqZone").GetComponent<Button>();
 
         EventTriggerListener.Get(m_btnShareWx.gameObject).onClick = OnWx;
         EventTriggerListener.Get(m_btnShareWxZone.gameObject).onClick = OnWxZone;
@@ -117,19 +117,19 @@ public class playLayerControl : MonoBehaviour {
     /// Each share button hides the share panel before handing off to the share helper.
     /// </summary>
     private void OnWx(GameObject ob) {
-        m_sahreNode.gameObject.SetActive(false);
+        m_shareNode.gameObject.SetActive(false);
         SdkShareHelper.WxShare();
     }
     private void OnWxZone(GameObject ob) {
-        m_sahreNode.gameObject.SetActive(false);
+        m_shareNode.gameObject.SetActive(false);
         SdkShareHelper.WxQuanShare();
     }
     private void OnQQ(GameObject ob) {
-        m_sahreNode.gameObject.SetActive(false);
+        m_shareNode.gameObject.SetActive(false);
         SdkShareHelper.QQShare();
     }
     private void OnQQZone(GameObject ob) {
-        m_sahreNode.gameObject.SetActive(false);
+        m_shareNode.gameObject.SetActive(false);
         SdkShareHelper.QQZoneShare();
     }
 
@@ -167,7 +167,7 @@ public class playLayerControl : MonoBehaviour {
         rect.position = new Vector2(0, 0);
         rect.size = new Vector2(Screen.width, Screen.height);
 
-        ScreenShot.CaptureScreenshotAnsy(rect, ScreenShot.GetScreenShortPath(), this);
+        ScreenShot.CaptureScreenshotAsync(rect, ScreenShot.GetScreenShotPath(), this);
 
         Debug.Log("Application.persistentDataPath:"+Application.persistentDataPath + "/ScreenShot.png");
 
@@ -181,7 +181,7 @@ public class playLayerControl : MonoBehaviour {
         {
             GetLocalImage();
 
-            m_sahreNode.SetActive(true);
+            m_shareNode.SetActive(true);
         }
     }   
 
@@ -282,7 +282,7 @@ public class playLayerControl : MonoBehaviour {
 
     public void IsDisplayOpt(bool _bTag)
     {
-        m_objOPtGroup.SetActive(_bTag);
+        m_objOptGroup.SetActive(_bTag);
     }
 
     public void IsDisplayBtnPause(bool _bTag) {
@@ -386,11 +386,11 @@ public class playLayerControl : MonoBehaviour {
             m_txtEnergy.text = string.Format("{0:F2}", Energy_time);
             this.transform.parent.GetComponent<RollyCanvas>().m_sphere.GetComponent<SphereControl>().energy_effect.SetActive(true);
             // Stays false for the whole energy countdown and is set back to true only at expiry.
-            Global.collierTag = false;
+            Global.colliderTag = false;
 
             if (Energy_time <= 0)
             {
-                Global.collierTag = true;
+                Global.colliderTag = true;
                 this.transform.parent.GetComponent<RollyCanvas>().m_sphere.GetComponent<SphereControl>().energy_effect.SetActive(false);
                 // Turning it off and on again in the same frame makes the object go through
                 // disable and enable.
@@ -568,7 +568,7 @@ public class playLayerControl : MonoBehaviour {
 
         transform.parent.GetComponent<RollyCanvas>().getMainControl().resetMain();
 
-        m_objOPtGroup.SetActive(false);
+        m_objOptGroup.SetActive(false);
         m_objBestGroup.SetActive(false);
 
         Global.moveCount = 0;
@@ -600,7 +600,7 @@ public class playLayerControl : MonoBehaviour {
         transform.parent.gameObject.GetComponent<RollyCanvas>().getPause().SetActive(true);
         transform.parent.gameObject.GetComponent<RollyCanvas>().m_sphere.GetComponent<SphereControl>().setGameStart(false);
         transform.parent.gameObject.GetComponent<RollyCanvas>().m_sphere.GetComponent<SphereControl>().m_down = false;        
-        Global.collierTag = false;
+        Global.colliderTag = false;
 
         transform.parent.gameObject.GetComponent<RollyCanvas>().getPause().GetComponent<pauseLayerControl>().OnPause(null);
     }

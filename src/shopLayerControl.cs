@@ -17,8 +17,8 @@ public class shopLayerControl : MonoBehaviour
     private GameObject m_pageView;
     private GameObject m_pageView_cj;
     public GameObject getDiamondEffect;
-    private int cur_unlcok_shop_index = -1;
-    private int cur_unlcok_cj_index = -1;
+    private int cur_unlock_shop_index = -1;
+    private int cur_unlock_cj_index = -1;
     private int cur_equip_index = -1;
     private int cur_equip_index_cj = -1;
     private GameObject curChoosedLock;
@@ -37,7 +37,7 @@ public class shopLayerControl : MonoBehaviour
     private int cur_equip_shopId;
     private int cur_equip_cjId;
     private bool reloadtag;
-    private bool addDimondTag;
+    private bool addDiamondTag;
     private int m_hisScore;
     private void Awake()
     {
@@ -110,16 +110,16 @@ public class shopLayerControl : MonoBehaviour
     void OnBuySkin(GameObject ob)
     {
         int dia = PlayerPrefs.GetInt("Diamond");
-        // cur_unlcok_shop_index and curChoosedLock come from DisplayPointsOrBuy, so a locked item
+        // cur_unlock_shop_index and curChoosedLock come from DisplayPointsOrBuy, so a locked item
         // has to be selected before this button does anything useful.
-        if (dia >= Global.shopList[cur_unlcok_shop_index].buy)
+        if (dia >= Global.shopList[cur_unlock_shop_index].buy)
         {
             Image imgCur = curChoosedLock.transform.Find("img_goods").GetComponent<Image>();
             imgCur.color = new Color(1, 1, 1);
             GameObject imgLock = imgCur.transform.Find("img_lock").gameObject;
             imgLock.gameObject.SetActive(false);
-            PlayerPrefs.SetInt("Diamond", dia - Global.shopList[cur_unlcok_shop_index].buy);
-            PlayerPrefs.SetInt(Global.shopList[cur_unlcok_shop_index].id + "_lock", 1);
+            PlayerPrefs.SetInt("Diamond", dia - Global.shopList[cur_unlock_shop_index].buy);
+            PlayerPrefs.SetInt(Global.shopList[cur_unlock_shop_index].id + "_lock", 1);
             btn_buy_skin.gameObject.SetActive(false);
             DisplayDiamond();
         }
@@ -131,14 +131,14 @@ public class shopLayerControl : MonoBehaviour
     void OnBuyCj(GameObject ob)
     {
         int dia = PlayerPrefs.GetInt("Diamond");
-        if (dia >= Global.cjList[cur_unlcok_cj_index].buy)
+        if (dia >= Global.cjList[cur_unlock_cj_index].buy)
         {
             Image imgCur = curChoosedLock_cj.transform.Find("img_goods").GetComponent<Image>();
             imgCur.color = new Color(1, 1, 1);
             GameObject imgLock = imgCur.transform.Find("img_lock").gameObject;
             imgLock.gameObject.SetActive(false);
-            PlayerPrefs.SetInt("Diamond", dia - Global.cjList[cur_unlcok_cj_index].buy);
-            PlayerPrefs.SetInt(Global.cjList[cur_unlcok_cj_index].id + "_lock_cj", 1);
+            PlayerPrefs.SetInt("Diamond", dia - Global.cjList[cur_unlock_cj_index].buy);
+            PlayerPrefs.SetInt(Global.cjList[cur_unlock_cj_index].id + "_lock_cj", 1);
             btn_buy_cj.gameObject.SetActive(false);
             DisplayDiamond();
         }
@@ -277,7 +277,7 @@ public class shopLayerControl : MonoBehaviour
         if (lock_Ob.activeSelf)
         {
             curChoosedLock_cj = ob;
-            cur_unlcok_cj_index = index;
+            cur_unlock_cj_index = index;
             if (Global.cjList[index].type == 1)
             {
                 obj_Cj_pointTip.SetActive(true);
@@ -315,7 +315,7 @@ public class shopLayerControl : MonoBehaviour
         if (lock_Ob.activeSelf)
         {
             curChoosedLock = ob;
-            cur_unlcok_shop_index = index;
+            cur_unlock_shop_index = index;
             if (Global.shopList[index].type == 1) {
                 obj_Skin_pointTip.SetActive(true);
                 btn_buy_skin.gameObject.SetActive(false);
@@ -402,14 +402,14 @@ public class shopLayerControl : MonoBehaviour
         // texture name under sprite/airplane.
         if (Global.shopList[index].model.Contains("rgb"))
         {
-            Camera.main.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().SetMateriaByName("Materials/feinier");
+            Camera.main.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().SetMaterialByName("Materials/feinier");
             PlayerPrefs.SetString("mat_route", "Materials/feinier");
             PlayerPrefs.SetString("mat_type", Global.shopList[index].model);
             Camera.main.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().setAirPlaneColor(splitString(Global.shopList[index].model));
         }
         else
         {
-            Camera.main.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().SetMateriaByName("Materials/zhifeiji");
+            Camera.main.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().SetMaterialByName("Materials/zhifeiji");
             Texture text = Resources.Load<Texture>("sprite/airplane/" + Global.shopList[index].model);
             Camera.main.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().setAirPlaneTexture(text);
             PlayerPrefs.SetString("mat_route", "Materials/zhifeiji");
@@ -425,7 +425,7 @@ public class shopLayerControl : MonoBehaviour
     void OnBack(GameObject ob)
     {
         Debug.Log("OnBack");
-        cur_unlcok_shop_index = -1;
+        cur_unlock_shop_index = -1;
         btn_buy_skin.gameObject.SetActive(false);
         getDiamondEffect.SetActive(false);
         Global.runTag = false;
@@ -449,25 +449,25 @@ public class shopLayerControl : MonoBehaviour
     /// </summary>
     public void OnFinished()
     {
-        addDimondTag = true;
+        addDiamondTag = true;
     }
     public void Reset()
     {
-        addDimondTag = false;
+        addDiamondTag = false;
     }
     void OnAdv(GameObject ob)
     {
         StartCoroutine(GetTime());
-        SdKOkGamehelper.Instance.playAdVedio();
+        SdKOkGamehelper.Instance.playAdVideo();
         Debug.Log("OnAdv");
     }
     void Update()
     {
         // Each ad watched pays 10 gems, at most 24 times until the saved date changes; beyond that
         // the ad pays nothing.
-        if (addDimondTag && PlayerPrefs.GetInt("seeCount") < 24)
+        if (addDiamondTag && PlayerPrefs.GetInt("seeCount") < 24)
         {
-            Debug.LogError("<<<<<<addDimondTag<<<<<<<");
+            Debug.LogError("<<<<<<addDiamondTag<<<<<<<");
             PlayerPrefs.SetInt("Diamond", PlayerPrefs.GetInt("Diamond") + 10);
             Camera.main.gameObject.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().m_canvas.GetComponent<RollyCanvas>().getBeginer().DisplayDiamond();
             Camera.main.gameObject.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().m_canvas.GetComponent<RollyCanvas>().getBeginer().Reset();
@@ -475,10 +475,10 @@ public class shopLayerControl : MonoBehaviour
             getDiamondEffect.SetActive(false);
             // Turning it off and back on restarts the effect even when it is already showing.
             getDiamondEffect.SetActive(true);
-            addDimondTag = false;
+            addDiamondTag = false;
             PlayerPrefs.SetInt("seeCount", PlayerPrefs.GetInt("seeCount") + 1);
         }
-        addDimondTag = false;
+        addDiamondTag = false;
     }
     void LateUpdate()
     {

@@ -158,7 +158,7 @@ public class stopLayerControl : MonoBehaviour
         {
             PlayerPrefs.SetInt("Diamond", dia - 20);
             HandleDisplay();
-            OnFinisedResume();
+            OnFinishedResume();
         }
     }
 
@@ -168,7 +168,7 @@ public class stopLayerControl : MonoBehaviour
         // Ads play at most once per 60 units of Global.countTime, which then restarts at zero.
         if(Global.countTime >= 60)
         {
-            SdKOkGamehelper.Instance.playAdVedio_dead();
+            SdKOkGamehelper.Instance.playAdVideo_dead();
             Global.countTime = 0;
         }
     }
@@ -224,13 +224,13 @@ public class stopLayerControl : MonoBehaviour
         resumetag = true;
     }
 
-    private void OnFinisedResume()
+    private void OnFinishedResume()
     {
         HandleDisplay();
         // Only one revive per run; resumeCount 1 blocks further revives.
         if (Global.resumeCount == 0)//第0次复活
         {
-            Destroy(Camera.main.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().getCollierParent());//销毁障碍物
+            Destroy(Camera.main.GetComponent<cameraFollow>().m_Sphere.GetComponent<SphereControl>().getColliderParent());//销毁障碍物
             transform.parent.gameObject.GetComponent<RollyCanvas>().getPlayer().gameObject.SetActive(true);
             transform.parent.gameObject.GetComponent<RollyCanvas>().getPlayer().IsDisplayOpt(false);
             transform.parent.gameObject.GetComponent<RollyCanvas>().getPlayer().IsDisplayBest(false);
@@ -245,7 +245,7 @@ public class stopLayerControl : MonoBehaviour
     {
         if(resumetag)
         {
-            OnFinisedResume();
+            OnFinishedResume();
             resumetag = false;
         }
     }
