@@ -22,12 +22,12 @@ public class ChuChangEffect : MonoBehaviour {
 	}
 
 	public void setGuangEnable () {
-		int cir = PlayerPrefs.GetInt ("cur_equip_index_cj");
-		if (cir == 0) {
-			cir = 2;
+		int cur_index = PlayerPrefs.GetInt ("cur_equip_index_cj");
+		if (cur_index == 0) {
+			cur_index = 2;
 		}
 		// The lights are shown only for scenes whose model is "colorMat".
-		if (Global.cjList [cir].model == "colorMat") {
+		if (Global.cjList [cur_index].model == "colorMat") {
 			StartCoroutine (DelayDisplay ());
 		}
 	}

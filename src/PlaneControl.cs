@@ -394,28 +394,28 @@ public class PlaneControl: MonoBehaviour
             return true;
         }
         // Random.Range with int bounds excludes the maximum, so this picks a layout from 1 to 6.
-        int _tag = Random.Range(1, 7);
-        if (_tag == 1)
+        int rand = Random.Range(1, 7);
+        if (rand == 1)
         {
             createObstacleOne();
         }
-        if (_tag == 2)
+        if (rand == 2)
         {
             createObstacleTwo();
         }
-        if (_tag == 3)
+        if (rand == 3)
         {
             createObstacleThree();
         }
-        if (_tag == 4)
+        if (rand == 4)
         {
             createObstacleFour();
         }
-        if (_tag == 5)
+        if (rand == 5)
         {
             createObstacleFive();
         }
-        if (_tag == 6)
+        if (rand == 6)
         {
             createObstacleSix();
         }
@@ -539,13 +539,13 @@ public class PlaneControl: MonoBehaviour
     /// </summary>
     private void Produce_10(float angle)
     {
-        int _tag = Random.Range(1, 20);
-        if (_tag >= 1 && _tag < 10)
+        int rand = Random.Range(1, 20);
+        if (rand >= 1 && rand < 10)
         {
             //兑换券
             GenerateProp(m_diamond, angle);
         }
-        else if (_tag >= 10 && _tag < 20)
+        else if (rand >= 10 && rand < 20)
         {
             GenerateProp(m_energy, angle);
         }
@@ -561,17 +561,17 @@ public class PlaneControl: MonoBehaviour
     /// </summary>
     private void Produce_30(float angle)
     {
-        int _tag = Random.Range(1, 40);
-        if (_tag >= 1 && _tag < 10)
+        int rand = Random.Range(1, 40);
+        if (rand >= 1 && rand < 10)
         {
             GenerateProp(m_pulse, angle);
         }
-        else if (_tag >= 10 && _tag < 20)
+        else if (rand >= 10 && rand < 20)
         {
             //兑换券
             GenerateProp(m_diamond, angle);
         }
-        else if (_tag >= 20 && _tag < 40)
+        else if (rand >= 20 && rand < 40)
         {
             GenerateProp(m_energy, angle);
         }
@@ -582,23 +582,23 @@ public class PlaneControl: MonoBehaviour
     /// </summary>
     private void Produce_Big_30(float angle)
     {
-        int _tag = Random.Range(1, 60);
-        if (_tag >= 1 && _tag < 10)
+        int rand = Random.Range(1, 60);
+        if (rand >= 1 && rand < 10)
         {
             //能量脉冲
             GenerateProp(m_pulse, angle);
         }
-        else if (_tag >= 10 && _tag < 20)
+        else if (rand >= 10 && rand < 20)
         {
             //兑换券
             GenerateProp(m_diamond, angle);
         }
-        else if (_tag >= 20 && _tag < 40)
+        else if (rand >= 20 && rand < 40)
         {
             //加速
             GenerateProp(m_speedup, angle);
         }
-        else if (_tag >= 40 && _tag < 60)
+        else if (rand >= 40 && rand < 60)
         {
             //能量
             GenerateProp(m_energy, angle);

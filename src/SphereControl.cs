@@ -7,7 +7,7 @@ using UnityEngine;
 public class SphereControl : MonoBehaviour
 {
     public AudioClip[] effectAudio;
-    AudioSource audio_resource;
+    AudioSource audio_source;
     Vector2 m_endPos;
     /// <summary>
     /// Overwritten with the pointer position on the first press, so this initial value only matters
@@ -17,7 +17,7 @@ public class SphereControl : MonoBehaviour
     Vector3 m_centerPos = new Vector3(0,0,0);
     public bool m_down;
     float posY, posY_1;
-    int temp;
+    int m_lastCount;
 
     /// <summary>
     /// Angle in degrees on the ring; -90 puts the craft at the bottom. Reset to -90 on enable and
@@ -57,10 +57,10 @@ public class SphereControl : MonoBehaviour
     void Start()
     {
         m_fj.SetActive(true);
-        audio_resource = this.gameObject.GetComponent<AudioSource>();
+        audio_source = this.gameObject.GetComponent<AudioSource>();
         // "mute" is stored as an int; any non-zero value mutes. Read again every frame in Update
         // so a settings change takes effect at once.
-        audio_resource.mute = System.Convert.ToBoolean(PlayerPrefs.GetInt("mute"));
+        audio_source.mute = System.Convert.ToBoolean(PlayerPrefs.GetInt("mute"));
         GameObject obj_flag = GameObject.Find("GameObjectFlag");
         GameObject obj_flag1 = GameObject.Find("GameObjectFlag_1");
         GameObject obj_flag2 = GameObject.Find("GameObjectFlag_2");
@@ -154,22 +154,22 @@ public class SphereControl : MonoBehaviour
         m_fj.SetActive(true);
     }
 
-    public void setTemp()
+    public void resetLastCount()
     {
-        temp = 0;
+        m_lastCount = 0;
     }
 
     // Update is called once per frame
     void Update()
     {
-        audio_resource.mute = System.Convert.ToBoolean(PlayerPrefs.GetInt("mute"));
+        audio_source.mute = System.Convert.ToBoolean(PlayerPrefs.GetInt("mute"));
         // Plays the sound each time Global.count rises past the last value seen; DeadHandle and
-        // setTemp reset the counters to zero so later rises are heard again.
-        if (Global.count > temp)
+        // resetLastCount reset the counters to zero so later rises are heard again.
+        if (Global.count > m_lastCount)
         {
-            audio_resource.clip = effectAudio[5];
-            audio_resource.Play();
-            temp = Global.count;
+            audio_source.clip = effectAudio[5];
+            audio_source.Play();
+            m_lastCount = Global.count;
         }
     }
     private void LateUpdate()
@@ -406,8 +406,8 @@ public class SphereControl : MonoBehaviour
                 // Power-up durations: energy 5, lightning 3, arrow 2 seconds as passed to
                 // TimeTick.
                 m_canvas.GetComponent<RollyCanvas>().getPlayer().GetComponent<playLayerControl>().TimeTick(5f);
-                audio_resource.clip = effectAudio[2];
-                audio_resource.Play();
+                audio_source.clip = effectAudio[2];
+                audio_source.Play();
             }
             if (other.gameObject.transform.Find("chufa_hudun")!=null)
             {
@@ -424,8 +424,8 @@ public class SphereControl : MonoBehaviour
                 m_canvas.GetComponent<RollyCanvas>().getPlayer().GetComponent<playLayerControl>().TimeTick(3f);
                 Debug.Log("Pulse");
                 Destroy(other.gameObject.transform.Find("sqw_leidian").gameObject);
-                audio_resource.clip = effectAudio[1];
-                audio_resource.Play();
+                audio_source.clip = effectAudio[1];
+                audio_source.Play();
             }
             if (other.gameObject.transform.Find("chufa_shandian") != null)
             {
@@ -445,8 +445,8 @@ public class SphereControl : MonoBehaviour
                 m_canvas.GetComponent<RollyCanvas>().getPlayer().GetComponent<playLayerControl>().TimeTick(2f);
                 Destroy(other.gameObject.transform.Find("sqw_jiantou").gameObject);
                 Debug.Log("SpeedUp");
-                audio_resource.clip = effectAudio[3];
-                audio_resource.Play();
+                audio_source.clip = effectAudio[3];
+                audio_source.Play();
             }
             if (other.gameObject.transform.Find("chufa_jiasu") != null)
             {
@@ -464,8 +464,8 @@ public class SphereControl : MonoBehaviour
                 Debug.Log("Diamond");
                 m_canvas.GetComponent<RollyCanvas>().getPlayer().GetComponent<playLayerControl>().SetDiamond(Global.diamond_count);
                 Destroy(other.gameObject.transform.Find("sqw_zuanshi").gameObject);
-                audio_resource.clip = effectAudio[0];
-                audio_resource.Play();
+                audio_source.clip = effectAudio[0];
+                audio_source.Play();
             }
             if (other.gameObject.transform.Find("chufa_zs")!=null)
             {
@@ -484,8 +484,8 @@ public class SphereControl : MonoBehaviour
         m_angle = -90;
         m_canvas.GetComponent<RollyCanvas>().getPlayer().GetComponent<playLayerControl>().IsDisplayBtnPause(false);
         m_canvas.GetComponent<RollyCanvas>().getPlayer().GetComponent<playLayerControl>().IsDisplayTime(false);
-        audio_resource.clip = effectAudio[4];
-        audio_resource.Play();
+        audio_source.clip = effectAudio[4];
+        audio_source.Play();
         // Delay lets the death effect and sound play before the stop screen opens.
         Invoke("DisableObj", 0.7f);
     }

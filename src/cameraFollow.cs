@@ -26,11 +26,11 @@ public class cameraFollow : MonoBehaviour {
 	{
 		// A stored index of 0 falls back to scene entry 2; the same rule is repeated wherever the
 		// equipped scene is read.
-		int cir = PlayerPrefs.GetInt ("cur_equip_index_cj");
-		if (cir == 0) {
-			cir = 2;
+		int cur_index = PlayerPrefs.GetInt ("cur_equip_index_cj");
+		if (cur_index == 0) {
+			cur_index = 2;
 		}
-		Texture t = Resources.Load("scenebg/"+ Global.cjList[cir].bg, typeof(Texture)) as Texture;
+		Texture t = Resources.Load("scenebg/"+ Global.cjList[cur_index].bg, typeof(Texture)) as Texture;
 
 		// This sets the texture on the shared material, so every renderer using that material
 		// changes, not only this one.
@@ -44,16 +44,16 @@ public class cameraFollow : MonoBehaviour {
 
 		// Scale is stored as "x,y" with dotted decimals, whatever the device's locale; float.Parse
 		// throws if a part is missing or not a number.
-		string[] scale = Global.cjList [cir].scale.Split(',');
+		string[] scale = Global.cjList [cur_index].scale.Split(',');
 		mat.SetTextureScale ("_uv", new Vector2 (float.Parse (scale [0], CultureInfo.InvariantCulture), float.Parse (scale [1], CultureInfo.InvariantCulture)));
 
 		// Colour is stored as "r_g_b_a" in 0-255 units and is divided by 255 below, so
 		// "255_128_0_255" gives (1, 0.502, 0, 1).
-		string[] rgba = Global.cjList [cir].rgba.Split('_');
+		string[] rgba = Global.cjList [cur_index].rgba.Split('_');
 		// Five comma-separated values, consumed in order as _h_w, _h_opacity, _speedtime, _u_FX,
 		// _v_FX.
-		string[] uv_params = Global.cjList [cir].uv_params.Split (',');
-		string[] maskscale = Global.cjList [cir].maskscale.Split (',');
+		string[] uv_params = Global.cjList [cur_index].uv_params.Split (',');
+		string[] maskscale = Global.cjList [cur_index].maskscale.Split (',');
 		mat.SetTextureScale ("_mask", new Vector2 (float.Parse (maskscale [0], CultureInfo.InvariantCulture), float.Parse (maskscale [1], CultureInfo.InvariantCulture)));
 
 		mat.SetFloat ("_h_w", float.Parse (uv_params [0], CultureInfo.InvariantCulture));

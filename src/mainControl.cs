@@ -11,7 +11,7 @@ public class mainControl : MonoBehaviour {
 	public GameObject m_plane_1;
 
 	public AudioClip[] bgAudio;
-	private AudioSource  audio_resource;
+	private AudioSource  audio_source;
 
 
 	private GameObject m_cube;
@@ -57,10 +57,10 @@ public class mainControl : MonoBehaviour {
 
 		this.StartCoroutine (countTime());
 
-		audio_resource = this.gameObject.GetComponent<AudioSource> ();
+		audio_source = this.gameObject.GetComponent<AudioSource> ();
 	}
-	public AudioSource GetAudioResource() {
-		return audio_resource;
+	public AudioSource GetAudioSource() {
+		return audio_source;
 	}
 
 	IEnumerator countTime()
@@ -116,11 +116,11 @@ public class mainControl : MonoBehaviour {
 
 	void InitPanel()
 	{
-		int cir = PlayerPrefs.GetInt ("cur_equip_index_cj");
-		if (cir == 0) {
-			cir = 2;
+		int cur_index = PlayerPrefs.GetInt ("cur_equip_index_cj");
+		if (cur_index == 0) {
+			cur_index = 2;
 		}
-		string model = Global.cjList [cir].model;
+		string model = Global.cjList [cur_index].model;
 		if (model == "colorMat") {
 			m_cube = m_cube1;
 		} 
@@ -148,10 +148,10 @@ public class mainControl : MonoBehaviour {
 						colorConfig ();
 					}
 				
-					bool chushi=instancePlane_obj (m_PlaneChild).GetComponent<PlaneControl> ().Obstacle (m_color, m_cube, index);
+					bool propShown=instancePlane_obj (m_PlaneChild).GetComponent<PlaneControl> ().Obstacle (m_color, m_cube, index);
 					// m_count goes up only when Obstacle returns false; if it returns true for
 					// good, the bonus and colour cadence stalls.
-					if (!chushi) {
+					if (!propShown) {
 						m_count++;
 					}
 					
@@ -170,8 +170,8 @@ public class mainControl : MonoBehaviour {
 								
 					colorConfig();
 					
-					bool chushi=instancePlane_obj (m_PlaneChild).GetComponent<PlaneControl> ().Obstacle (m_color, m_cube, index);
-					if (!chushi) {
+					bool propShown=instancePlane_obj (m_PlaneChild).GetComponent<PlaneControl> ().Obstacle (m_color, m_cube, index);
+					if (!propShown) {
 						m_count++;
 					}
 
@@ -203,23 +203,23 @@ public class mainControl : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// "mute" is stored as 0 or 1, and the missing key reads as 0, which means sound on.
-		audio_resource.mute = Convert.ToBoolean (PlayerPrefs.GetInt ("mute"));
+		audio_source.mute = Convert.ToBoolean (PlayerPrefs.GetInt ("mute"));
 		if (m_canvas.GetComponent<RollyCanvas> ().getBeginer ().gameObject.activeSelf) {
-			audio_resource.clip = bgAudio [0];
-			if (!audio_resource.isPlaying) {
-				audio_resource.Play ();
+			audio_source.clip = bgAudio [0];
+			if (!audio_source.isPlaying) {
+				audio_source.Play ();
 			}
 		}
 		if (m_canvas.GetComponent<RollyCanvas> ().getPlayer ().gameObject.activeSelf && Global.runTag && Time.timeScale > 0) {
-			audio_resource.clip = bgAudio [1];
-			if (!audio_resource.isPlaying) {
-				audio_resource.Play ();
+			audio_source.clip = bgAudio [1];
+			if (!audio_source.isPlaying) {
+				audio_source.Play ();
 			}
 		}
 		initPanel_begin ();
 		
 		if (!m_sphere.GetComponent<SphereControl> ().getGameState () && !Global.runTag) {
-			audio_resource.Stop ();
+			audio_source.Stop ();
 			m_camera.GetComponent<cameraFollow> ().setRun (false);
 		}
 		// A new tile is spawned for each gCount increase while the game runs; a jump of more than

@@ -68,7 +68,7 @@ public class pauseLayerControl : MonoBehaviour {
 		 // With timeScale 0, the coroutines here keep running only because they use realtime
 		 // waits.
 		 Time.timeScale = 0f;
-		mainObj.GetComponent<mainControl> ().GetAudioResource ().Pause ();
+		mainObj.GetComponent<mainControl> ().GetAudioSource ().Pause ();
 		m_btnPause.transform.Find ("img_choose").gameObject.SetActive (true);
 		m_btnContinue.transform.Find ("img_choose").gameObject.SetActive (false);
 		m_btnMainMenu.transform.Find ("img_choose").gameObject.SetActive (false);
@@ -76,7 +76,7 @@ public class pauseLayerControl : MonoBehaviour {
 
 	void OnContinue(GameObject ob) {
 		Time.timeScale = 1f;
-		mainObj.GetComponent<mainControl> ().GetAudioResource ().UnPause ();
+		mainObj.GetComponent<mainControl> ().GetAudioSource ().UnPause ();
 
 		m_btnPause.transform.Find ("img_choose").gameObject.SetActive (false);
 		m_btnContinue.transform.Find ("img_choose").gameObject.SetActive (true);
@@ -94,7 +94,7 @@ public class pauseLayerControl : MonoBehaviour {
 	void OnMainMenu(GameObject ob) {
 		Time.timeScale = 1f;
 		Global.rotateTag = true;
-		mainObj.GetComponent<mainControl> ().GetAudioResource ().UnPause ();
+		mainObj.GetComponent<mainControl> ().GetAudioSource ().UnPause ();
 		transform.parent.GetComponent<RollyCanvas> ().m_plane_1.GetComponent<ChuChangEffect> ().setGuangDisable();
 		m_btnPause.transform.Find ("img_choose").gameObject.SetActive (false);
 		m_btnContinue.transform.Find ("img_choose").gameObject.SetActive (false);
