@@ -10,23 +10,23 @@ using UnityEngine.UI;
 /// buttons.
 /// </summary>
 public class playLayerControl : MonoBehaviour {
-    UnityEngine.UI.Button m_btnShare;
-    UnityEngine.UI.Button m_btnRestart;
-    UnityEngine.UI.Button m_btnBack;
-    UnityEngine.UI.Button m_btnPause;
+    Button m_btnShare;
+    Button m_btnRestart;
+    Button m_btnBack;
+    Button m_btnPause;
 
-    UnityEngine.UI.Text m_txtCurScore;
-    UnityEngine.UI.Text m_txtBestScore;
-    UnityEngine.UI.Text m_txtDiamond;
-    UnityEngine.UI.Text m_txtSpeed;
-    UnityEngine.UI.Text m_txtPulse;
-    UnityEngine.UI.Text m_txtEnergy;
+    Text m_txtCurScore;
+    Text m_txtBestScore;
+    Text m_txtDiamond;
+    Text m_txtSpeed;
+    Text m_txtPulse;
+    Text m_txtEnergy;
 
-    UnityEngine.GameObject m_objDiamondGroup;
-    UnityEngine.GameObject m_objOptGroup;
-    UnityEngine.GameObject m_objBestGroup;
-    UnityEngine.GameObject m_speed_up_tip;
-    UnityEngine.GameObject m_shareNode;
+    GameObject m_objDiamondGroup;
+    GameObject m_objOptGroup;
+    GameObject m_objBestGroup;
+    GameObject m_speed_up_tip;
+    GameObject m_shareNode;
 
     Button m_btnShareWx;
     Button m_btnShareWxZone;
@@ -84,10 +84,10 @@ public class playLayerControl : MonoBehaviour {
         m_objBestGroup = this.transform.Find("groupBest").gameObject;
         m_speed_up_tip=transform.Find("speed/font_speed").gameObject;
 
-        m_btnShare = this.transform.Find("optGroup/btn_share").GetComponent<UnityEngine.UI.Button>();
-        m_btnRestart = this.transform.Find("optGroup/btn_restart").GetComponent<UnityEngine.UI.Button>();
-        m_btnBack = this.transform.Find("optGroup/btn_back").GetComponent<UnityEngine.UI.Button>();
-        m_btnPause = this.transform.Find("btn_pause").GetComponent<UnityEngine.UI.Button>();
+        m_btnShare = this.transform.Find("optGroup/btn_share").GetComponent<Button>();
+        m_btnRestart = this.transform.Find("optGroup/btn_restart").GetComponent<Button>();
+        m_btnBack = this.transform.Find("optGroup/btn_back").GetComponent<Button>();
+        m_btnPause = this.transform.Find("btn_pause").GetComponent<Button>();
 
         EventTriggerListener.Get(m_btnShare.gameObject).onClick = OnShare;
         EventTriggerListener.Get(m_btnRestart.gameObject).onClick = OnReStart;
@@ -268,11 +268,11 @@ public class playLayerControl : MonoBehaviour {
 
     private void InitTexts()
     {
-        m_txtCurScore = this.transform.Find("CurrentScore").GetComponent<UnityEngine.UI.Text>();
-        m_txtDiamond = this.transform.Find("Diamond/txt_diamond").GetComponent<UnityEngine.UI.Text>();
-        m_txtSpeed = this.transform.Find("GroupTime/SpeedTime").GetComponent<UnityEngine.UI.Text>();
-        m_txtPulse = this.transform.Find("GroupTime/PulseTime").GetComponent<UnityEngine.UI.Text>();
-        m_txtEnergy = this.transform.Find("GroupTime/EnergyTime").GetComponent<UnityEngine.UI.Text>();
+        m_txtCurScore = this.transform.Find("CurrentScore").GetComponent<Text>();
+        m_txtDiamond = this.transform.Find("Diamond/txt_diamond").GetComponent<Text>();
+        m_txtSpeed = this.transform.Find("GroupTime/SpeedTime").GetComponent<Text>();
+        m_txtPulse = this.transform.Find("GroupTime/PulseTime").GetComponent<Text>();
+        m_txtEnergy = this.transform.Find("GroupTime/EnergyTime").GetComponent<Text>();
     }
 
     void IsdisplayNewRecord(bool _bTag)

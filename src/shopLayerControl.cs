@@ -49,7 +49,7 @@ public class shopLayerControl : MonoBehaviour
         if (Screen.width == 1125 && Screen.height == 2436)
         {
             m_btnBack.transform.localPosition = new Vector3(m_btnBack.transform.localPosition.x, m_btnBack.transform.localPosition.y - 30, m_btnBack.transform.localPosition.z);
-            Transform trans_diamond = base.transform.Find("img_top/Diamond");
+            Transform trans_diamond = transform.Find("img_top/Diamond");
             trans_diamond.localPosition = new Vector3(trans_diamond.localPosition.x, trans_diamond.localPosition.y - 30, trans_diamond.localPosition.z);
         }
     }
@@ -84,24 +84,24 @@ public class shopLayerControl : MonoBehaviour
     }
     private void InitUI()
     {
-        m_btnBack = base.transform.Find("img_top/btn_back").GetComponent<Button>();
-        m_btnBuy = base.transform.Find("img_top/Diamond/btn_add").GetComponent<Button>();
+        m_btnBack = transform.Find("img_top/btn_back").GetComponent<Button>();
+        m_btnBuy = transform.Find("img_top/Diamond/btn_add").GetComponent<Button>();
         
-        img_Tip = base.transform.Find("img_center/Tips").GetComponent<Image>();
+        img_Tip = transform.Find("img_center/Tips").GetComponent<Image>();
         EventTriggerListener.Get(m_btnBack.gameObject).onClick = OnBack;
         EventTriggerListener.Get(m_btnBuy.gameObject).onClick = OnAdv;
 
-        m_pageView = base.transform.Find("img_center/ScrollView").gameObject;
-        m_pageView_cj = base.transform.Find("img_center/ScrollView_cj").gameObject;
+        m_pageView = transform.Find("img_center/ScrollView").gameObject;
+        m_pageView_cj = transform.Find("img_center/ScrollView_cj").gameObject;
 
-        obj_Skin_pointTip = base.transform.Find("img_center/img_yuankuang").gameObject;
+        obj_Skin_pointTip = transform.Find("img_center/img_yuankuang").gameObject;
         text_skin_cost_point = obj_Skin_pointTip.transform.Find("score").GetComponent<Text>();
-        btn_buy_skin = base.transform.Find("img_center/btn_buy").GetComponent<Button>();
+        btn_buy_skin = transform.Find("img_center/btn_buy").GetComponent<Button>();
         text_skin_cost_dia = btn_buy_skin.transform.Find("txt_diamond").GetComponent<Text>();
 
-        obj_Cj_pointTip = base.transform.Find("img_center/img_yuankuangCj").gameObject;
+        obj_Cj_pointTip = transform.Find("img_center/img_yuankuangCj").gameObject;
         text_cj_cost_point = obj_Cj_pointTip.transform.Find("score").GetComponent<Text>();
-        btn_buy_cj = base.transform.Find("img_center/btn_buycj").GetComponent<Button>();
+        btn_buy_cj = transform.Find("img_center/btn_buycj").GetComponent<Button>();
         text_cj_cost_dia = btn_buy_cj.transform.Find("txt_diamond").GetComponent<Text>();
 
         EventTriggerListener.Get(btn_buy_skin.gameObject).onClick = OnBuySkin;
@@ -383,7 +383,7 @@ public class shopLayerControl : MonoBehaviour
     public void DisplayDiamond()
     {
         Debug.Log("Diamond:" + PlayerPrefs.GetInt("Diamond"));
-        base.transform.Find("img_top/Diamond/txt_diamond").GetComponent<Text>().text = string.Format("{0}", PlayerPrefs.GetInt("Diamond"));
+        transform.Find("img_top/Diamond/txt_diamond").GetComponent<Text>().text = string.Format("{0}", PlayerPrefs.GetInt("Diamond"));
     }
     /// <summary>
     /// Expects "rgb_R_G_B" with 0..255 parts, e.g. "rgb_255_128_0" gives (1, 0.502, 0); the first
