@@ -24,7 +24,7 @@ public class PageViewMark : MonoBehaviour {
 
     Toggle CreateToggle()
     {
-        Toggle toggle = Instantiate(togglePrefab) as Toggle;
+        Toggle toggle = Instantiate(togglePrefab);
         toggle.gameObject.SetActive(true);
 
         toggle.transform.SetParent(toggleGroup.transform);

@@ -381,7 +381,7 @@ public class PlaneControl: MonoBehaviour
         if (tag == 1)
         {
             GenerateProp(m_diamond, Random.Range(-45, 45));
-            m_plane.Rotate(new Vector3(0, 0, (float)Random.Range(-45, 45)), Space.World);
+            m_plane.Rotate(new Vector3(0, 0, Random.Range(-45, 45)), Space.World);
             return true;
         }
         int exp_tag = Random.Range(1, 11);
@@ -390,7 +390,7 @@ public class PlaneControl: MonoBehaviour
         if (exp_tag == 9)
         {
             ProduceProp(Random.Range(-45, 45));
-            m_plane.Rotate(new Vector3(0, 0, (float)Random.Range(-45, 45)), Space.World);
+            m_plane.Rotate(new Vector3(0, 0, Random.Range(-45, 45)), Space.World);
             return true;
         }
         // Random.Range with int bounds excludes the maximum, so this picks a layout from 1 to 6.
@@ -423,11 +423,11 @@ public class PlaneControl: MonoBehaviour
         // degree swing; the others get -90..89 degrees and swing 90 degrees.
         if (bigQuanTag)
         {
-            m_plane.Rotate(new Vector3(0, 0, (float)Random.Range(-15, 15)), Space.World);
+            m_plane.Rotate(new Vector3(0, 0, Random.Range(-15, 15)), Space.World);
         }
         else
         {
-            m_plane.Rotate(new Vector3(0, 0, (float)Random.Range(-90, 90)), Space.World);
+            m_plane.Rotate(new Vector3(0, 0, Random.Range(-90, 90)), Space.World);
         }
         // m_rotateTag must be decided before the coroutine starts, because the swing loop exits as
         // soon as it or Global.rotateTag is false.

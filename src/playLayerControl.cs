@@ -155,7 +155,7 @@ public class playLayerControl : MonoBehaviour {
         texture.LoadImage(bytes);
         // The sprite covers the whole loaded image, with its pivot at the bottom-left corner.
         Sprite sp= Sprite.Create(texture,
-            new Rect(0, 0, (int)texture.width, (int)texture.height),
+            new Rect(0, 0, texture.width, texture.height),
             new Vector2(0, 0));
         m_imgShare.sprite = sp;     
 		
