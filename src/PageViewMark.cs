@@ -40,13 +40,11 @@ public class PageViewMark : MonoBehaviour {
         // of the frame.
         toggleList.Clear();
 
-        GameObject tempObj;
         int childCount = toggleGroup.transform.childCount;
         // Starts at 1, so the first child of the group is kept.
         for (int i = 1; i < childCount; i++)
         {
-            tempObj = toggleGroup.transform.GetChild(i).gameObject;
-            Destroy(tempObj);
+            Destroy(toggleGroup.transform.GetChild(i).gameObject);
         }
     }
 

@@ -89,8 +89,7 @@ public class SphereControl : MonoBehaviour
     Color splitString(string rgbString)
     {
         string[] rgb = rgbString.Split('_');
-        Color colour = new Color(float.Parse(rgb[1]) / 255f, float.Parse(rgb[2]) / 255f, float.Parse(rgb[3]) / 255f, 1f);
-        return colour;
+        return new Color(float.Parse(rgb[1]) / 255f, float.Parse(rgb[2]) / 255f, float.Parse(rgb[3]) / 255f, 1f);
     }
 
     void setFj()

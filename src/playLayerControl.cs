@@ -139,8 +139,7 @@ public class playLayerControl : MonoBehaviour {
     /// </summary>
     private void GetLocalImage()
     {
-        string s = Application.persistentDataPath + "/ScreenShot.png";
-        FileStream fs = new FileStream(s, FileMode.Open, FileAccess.Read);
+        FileStream fs = new FileStream(ScreenShot.GetScreenShotPath(), FileMode.Open, FileAccess.Read);
         fs.Seek(0, SeekOrigin.Begin);
         byte[] bytes = new byte[fs.Length];
         fs.Read(bytes, 0, (int)fs.Length);
@@ -154,22 +153,20 @@ public class playLayerControl : MonoBehaviour {
 
         texture.LoadImage(bytes);
         // The sprite covers the whole loaded image, with its pivot at the bottom-left corner.
-        Sprite sp= Sprite.Create(texture,
+        m_imgShare.sprite = Sprite.Create(texture,
             new Rect(0, 0, texture.width, texture.height),
-            new Vector2(0, 0));
-        m_imgShare.sprite = sp;     
+            Vector2.zero);
 		
     }
 
     IEnumerator CaptureScreen()
     {
         Rect rect = Rect.zero;
-        rect.position = new Vector2(0, 0);
         rect.size = new Vector2(Screen.width, Screen.height);
 
         ScreenShot.CaptureScreenshotAsync(rect, ScreenShot.GetScreenShotPath(), this);
 
-        Debug.Log("Application.persistentDataPath:"+Application.persistentDataPath + "/ScreenShot.png");
+        Debug.Log("Application.persistentDataPath:" + ScreenShot.GetScreenShotPath());
 
         // Polls once per frame until the screenshot helper reports it has finished writing.
         while (!ScreenShot.isFinish)

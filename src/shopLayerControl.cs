@@ -116,8 +116,7 @@ public class shopLayerControl : MonoBehaviour
         {
             Image imgCur = curChoosedLock.transform.Find("img_goods").GetComponent<Image>();
             imgCur.color = new Color(1, 1, 1);
-            GameObject imgLock = imgCur.transform.Find("img_lock").gameObject;
-            imgLock.gameObject.SetActive(false);
+            imgCur.transform.Find("img_lock").gameObject.SetActive(false);
             PlayerPrefs.SetInt("Diamond", dia - Global.shopList[cur_unlock_shop_index].buy);
             PlayerPrefs.SetInt(Global.shopList[cur_unlock_shop_index].id + "_lock", 1);
             btn_buy_skin.gameObject.SetActive(false);
@@ -135,8 +134,7 @@ public class shopLayerControl : MonoBehaviour
         {
             Image imgCur = curChoosedLock_cj.transform.Find("img_goods").GetComponent<Image>();
             imgCur.color = new Color(1, 1, 1);
-            GameObject imgLock = imgCur.transform.Find("img_lock").gameObject;
-            imgLock.gameObject.SetActive(false);
+            imgCur.transform.Find("img_lock").gameObject.SetActive(false);
             PlayerPrefs.SetInt("Diamond", dia - Global.cjList[cur_unlock_cj_index].buy);
             PlayerPrefs.SetInt(Global.cjList[cur_unlock_cj_index].id + "_lock_cj", 1);
             btn_buy_cj.gameObject.SetActive(false);
@@ -392,8 +390,7 @@ public class shopLayerControl : MonoBehaviour
     private Color splitString(string rgbString)
     {
         string[] strs = rgbString.Split('_');
-        Color color = new Color(float.Parse(strs[1])/255, float.Parse(strs[2]) / 255, float.Parse(strs[3]) / 255);
-        return color;
+        return new Color(float.Parse(strs[1])/255, float.Parse(strs[2]) / 255, float.Parse(strs[3]) / 255);
     }
     private void setChoosed(GameObject ob, int index)
     {
