@@ -8,7 +8,7 @@ public class CjItemControl : MonoBehaviour {
 
 	private Transform img_goods;
 
-	private Vector2 screen = new Vector2(0, 0);
+	private Vector2 screen = Vector2.zero;
 
 	public GameObject pageView;
 	public RectTransform content;

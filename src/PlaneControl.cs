@@ -77,7 +77,7 @@ public class PlaneControl: MonoBehaviour
         textureName = Global.cjList[cur_index].model;
         GameObject obj = Instantiate(m_cube);
         obj.transform.parent = m_plane;
-        obj.transform.localPosition = new Vector3(0f, 0f, 0f);
+        obj.transform.localPosition = Vector3.zero;
         if (textureName == "colorMat")
         {
             obj.GetComponent<Renderer>().material.SetColor("_EmissionColor", m_col);

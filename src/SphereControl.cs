@@ -14,7 +14,7 @@ public class SphereControl : MonoBehaviour
     /// before any press.
     /// </summary>
     Vector3 m_startPos = new Vector3(0, -0.32f, -0.46f);
-    Vector3 m_centerPos = new Vector3(0,0,0);
+    Vector3 m_centerPos = Vector3.zero;
     public bool m_down;
     float posY, posY_1;
     int m_lastCount;
@@ -204,7 +204,7 @@ public class SphereControl : MonoBehaviour
 
     public void resetPos()
     {
-        transform.parent.eulerAngles = new Vector3(0, 0, 0);
+        transform.parent.eulerAngles = Vector3.zero;
         // Pitch of -105 degrees is the resting pose for the craft at the start position.
         transform.eulerAngles = new Vector3(-105, 0, 0);
     }

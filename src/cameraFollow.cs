@@ -172,9 +172,9 @@ public class cameraFollow : MonoBehaviour {
         m_Sphere.parent.eulerAngles = Vector3.zero;
         m_Sphere.eulerAngles = new Vector3(-105, 0, 0);
         transform.localPosition = new Vector3(0, 0, -1.75f);
-        m_maiChong.position = new Vector3(0, 0, 0);
-        m_speedLine.position = new Vector3(0, 0, 0);
-        m_jiangliBg.position = new Vector3(0, 0, 0);
+        m_maiChong.position = Vector3.zero;
+        m_speedLine.position = Vector3.zero;
+        m_jiangliBg.position = Vector3.zero;
 
         EnableObjs();
     }

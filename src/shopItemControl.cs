@@ -12,7 +12,7 @@ public class shopItemControl : MonoBehaviour {
 	Transform img_goods;
 	public GameObject pageView;
 	public RectTransform content;
-    Vector2 screen = new Vector2(0, 0);
+    Vector2 screen = Vector2.zero;
 	// Use this for initialization
 	void Start () {
         // Screen positions are measured against a 720-wide reference; each threshold is scaled by

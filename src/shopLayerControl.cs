@@ -115,7 +115,7 @@ public class shopLayerControl : MonoBehaviour
         if (dia >= Global.shopList[cur_unlock_shop_index].buy)
         {
             Image imgCur = curChoosedLock.transform.Find("img_goods").GetComponent<Image>();
-            imgCur.color = new Color(1, 1, 1);
+            imgCur.color = Color.white;
             imgCur.transform.Find("img_lock").gameObject.SetActive(false);
             PlayerPrefs.SetInt("Diamond", dia - Global.shopList[cur_unlock_shop_index].buy);
             PlayerPrefs.SetInt(Global.shopList[cur_unlock_shop_index].id + "_lock", 1);
@@ -133,7 +133,7 @@ public class shopLayerControl : MonoBehaviour
         if (dia >= Global.cjList[cur_unlock_cj_index].buy)
         {
             Image imgCur = curChoosedLock_cj.transform.Find("img_goods").GetComponent<Image>();
-            imgCur.color = new Color(1, 1, 1);
+            imgCur.color = Color.white;
             imgCur.transform.Find("img_lock").gameObject.SetActive(false);
             PlayerPrefs.SetInt("Diamond", dia - Global.cjList[cur_unlock_cj_index].buy);
             PlayerPrefs.SetInt(Global.cjList[cur_unlock_cj_index].id + "_lock_cj", 1);
@@ -194,7 +194,7 @@ public class shopLayerControl : MonoBehaviour
         {
 
             img_lock.SetActive(false);
-            img_goods.color = new Color(1, 1, 1);
+            img_goods.color = Color.white;
         }
         else
         {
@@ -253,7 +253,7 @@ public class shopLayerControl : MonoBehaviour
         {
 
             img_lock.SetActive(false);
-            img_goods.color = new Color(1, 1, 1);
+            img_goods.color = Color.white;
         }
         else
         {
