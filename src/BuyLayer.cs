@@ -37,7 +37,6 @@ public class BuyLayer : MonoBehaviour
         this.m_btnBuy_9 = transform.Find("center/img_center/btn_900").GetComponent<Button>();
         this.m_btnWatchAdv = transform.Find("img_top/btn_adv").GetComponent<Button>();
         
-        m_btnBack = transform.Find("img_top/btn_back").GetComponent<Button>();
         EventTriggerListener.Get(m_btnBack.gameObject).onClick = OnBack;
         EventTriggerListener.Get(m_btnWatchAdv.gameObject).onClick = OnAdv;
         EventTriggerListener.Get(m_btnBuy_2.gameObject).onClick = OnShop1;
@@ -47,7 +46,7 @@ public class BuyLayer : MonoBehaviour
     }
     
 
-    void OnShop1(GameObject                                ob)
+    void OnShop1(GameObject ob)
     {
         SdKOkGamehelper.Instance.Buy(MainGame.AppConfig.gold_200, () => AddDiamond(200));
     }
@@ -76,7 +75,6 @@ public class BuyLayer : MonoBehaviour
             transform.gameObject.SetActive(false);
             this.getDiamondEffect.SetActive(false);
             Global.runTag = false;
-            transform.gameObject.SetActive(false);
             transform.parent.GetComponent<RollyCanvas>().m_sphere.GetComponent<SphereControl>().m_down = false;
             transform.parent.GetComponent<RollyCanvas>().m_sphere.GetComponent<SphereControl>().setGameStart(false);
             transform.parent.GetComponent<RollyCanvas>().getBeginer().gameObject.SetActive(true);

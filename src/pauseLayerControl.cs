@@ -123,7 +123,7 @@ public class pauseLayerControl : MonoBehaviour {
 		} else {
 			m_voice.SetActive (false);
 			m_mute.SetActive (true);
-			PlayerPrefs.SetInt ("mute", 1);;
+			PlayerPrefs.SetInt ("mute", 1);
 		}
 	}
 
