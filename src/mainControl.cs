@@ -28,7 +28,7 @@ public class mainControl : MonoBehaviour {
 	private int last_result;
 
 	private int count_plane=0;
-	private int count_reward_daimond;
+	private int count_reward_diamond;
 
 
 	/// <summary>
@@ -131,18 +131,18 @@ public class mainControl : MonoBehaviour {
 		chushi_count++;
 
 			// Every 30th counted tile starts a bonus stretch. Every 11th bonus
-			// (count_reward_daimond over 10) uses index 2 with a normal tile, and the others use a
+			// (count_reward_diamond over 10) uses index 2 with a normal tile, and the others use a
 			// Plane_D tile plus three Module_D tiles.
 			if (m_count >=30&&m_count%30==0) {
 				index = 1;
 
 				m_camera.GetComponent<cameraFollow> ().m_jiangliBg.gameObject.SetActive (true);
 
-				count_reward_daimond++;
+				count_reward_diamond++;
 
-				if (count_reward_daimond > 10) {
+				if (count_reward_diamond > 10) {
 					index = 2;
-					count_reward_daimond = 0;
+					count_reward_diamond = 0;
 
 				if (model == "colorMat") {
 						colorConfig ();
